@@ -1,0 +1,14 @@
+namespace MorseCode.Services.Learning
+{
+    /// <summary>
+    ///     Type of question to generate.
+    /// </summary>
+    public enum GenerateQuestionType
+    {
+        TextToMorse,
+
+        MorseToText,
+
+        Both
+    }
+}
