@@ -7,14 +7,6 @@ namespace MorseCode
 {
     public partial class AppShell : Shell
     {
-        public AppShell()
-        {
-            InitializeComponent();
-            // The header is built in code through a DataTemplate so that each realised header gets
-            // fresh views with their own theme bindings.
-            FlyoutHeaderTemplate = new DataTemplate(CreateFlyoutHeader);
-        }
-
         private View CreateFlyoutHeader()
         {
             // The gradient runs diagonally from the top centre (0.5, 0) to the bottom-right corner

@@ -9,7 +9,6 @@ using MorseCode.Views.Learning.History.CharactersHistory;
 
 namespace MorseCode
 {
-    [Xamarin.Forms.Xaml.XamlFilePath("AppShell.xaml")]
     public partial class AppShell : Shell
     {
         /// <summary>
@@ -29,6 +28,9 @@ namespace MorseCode
         public AppShell()
         {
             InitializeComponent();
+            // The header is built in code through a DataTemplate so that each realised header gets
+            // fresh views with their own theme bindings.
+            FlyoutHeaderTemplate = new DataTemplate(CreateFlyoutHeader);
 
             // The gradient backdrop is applied only on Windows; other platforms keep the default
             // flyout backdrop.

@@ -41,7 +41,7 @@ namespace MorseCode
 
         public static Task<TResult> ShowPopupAsync<TResult>(Popup<TResult> popup)
         {
-            return MainPage.ShowPopupAsync(popup);
+            return MainPage.Navigation.ShowPopupAsync(popup);
         }
 
         public static string DatabaseFullPath

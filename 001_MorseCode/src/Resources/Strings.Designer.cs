@@ -860,6 +860,12 @@ namespace MorseCode.Resources {
             }
         }
         
+        public static string LearningSessionsList {
+            get {
+                return ResourceManager.GetString("LearningSessionsList", resourceCulture);
+            }
+        }
+        
         public static string LearningSettings {
             get {
                 return ResourceManager.GetString("LearningSettings", resourceCulture);
@@ -905,6 +911,12 @@ namespace MorseCode.Resources {
         public static string LevelNumber {
             get {
                 return ResourceManager.GetString("LevelNumber", resourceCulture);
+            }
+        }
+        
+        public static string ListenToIt {
+            get {
+                return ResourceManager.GetString("ListenToIt", resourceCulture);
             }
         }
         
@@ -1643,6 +1655,12 @@ namespace MorseCode.Resources {
         public static string TimeLimitValue {
             get {
                 return ResourceManager.GetString("TimeLimitValue", resourceCulture);
+            }
+        }
+        
+        public static string Title_QCodesList {
+            get {
+                return ResourceManager.GetString("Title_QCodesList", resourceCulture);
             }
         }
         

@@ -15,6 +15,11 @@ namespace MorseCode.Services
         ///     <see cref="System.Globalization.NormalizationForm.FormC" /> to 'i' with a unicode explicit dot above accent,
         ///     but we want somehow to preserve it.
         /// </summary>
-        Turkish
+        Turkish,
+
+        /// <summary>
+        ///     Characters with diacritics are compared without them.
+        /// </summary>
+        IgnoreAccents
     }
 }

@@ -22,7 +22,7 @@ namespace MorseCode.Services
             {
                 s = s.RemoveDiacritics();
             }
-            return s.ToLower(DependencyService.Get<ILocalizeService>().GetCurrentLanguageCultureInfo());
+            return s.ToLower(LanguageSelectorService.GetCurrentCulture());
         }
 
         public static string ToUpperLocalized(this string s, SpecialCasesHandling specialCasesHandling)
@@ -31,7 +31,7 @@ namespace MorseCode.Services
             {
                 s = s.RemoveDiacritics();
             }
-            return s.ToUpper(DependencyService.Get<ILocalizeService>().GetCurrentLanguageCultureInfo());
+            return s.ToUpper(LanguageSelectorService.GetCurrentCulture());
         }
 
         /// <summary>

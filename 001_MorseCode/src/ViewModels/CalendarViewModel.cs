@@ -166,7 +166,7 @@ namespace MorseCode.ViewModels
             // task.
             MainThread.BeginInvokeOnMainThread(() =>
             {
-                toastService?.Show(ex.Message, isError: true);
+                toastService?.Show(ex.Message, longToast: true);
             });
             Logger.LogError(message, ex);
         }

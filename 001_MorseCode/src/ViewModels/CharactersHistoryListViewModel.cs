@@ -193,7 +193,7 @@ namespace MorseCode.ViewModels
             // Shown through the main thread because errors are raised inside the background load.
             MainThread.BeginInvokeOnMainThread(() =>
             {
-                toastService?.Show(ex.Message, isError: true);
+                toastService?.Show(ex.Message, longToast: true);
             });
             Logger.LogError(message, ex);
         }

@@ -42,31 +42,31 @@ namespace MorseCode.ViewModels
         public int CustomSpeedDot
         {
             get => this.customSpeedDot;
-            set => this.SetProperty(ref this.customSpeedDot, value, callback: CustomSpeedPropertyChanged);
+            set => this.SetProperty(ref this.customSpeedDot, value, onChanged: CustomSpeedPropertyChanged);
         }
 
         public int CustomSpeedDash
         {
             get => this.customSpeedDash;
-            set => this.SetProperty(ref this.customSpeedDash, value, callback: CustomSpeedPropertyChanged);
+            set => this.SetProperty(ref this.customSpeedDash, value, onChanged: CustomSpeedPropertyChanged);
         }
 
         public int CustomSpeedSymbolSeparator
         {
             get => this.customSpeedSymbolSeparator;
-            set => this.SetProperty(ref this.customSpeedSymbolSeparator, value, callback: CustomSpeedPropertyChanged);
+            set => this.SetProperty(ref this.customSpeedSymbolSeparator, value, onChanged: CustomSpeedPropertyChanged);
         }
 
         public int CustomSpeedLettersSeparator
         {
             get => this.customSpeedLettersSeparator;
-            set => this.SetProperty(ref this.customSpeedLettersSeparator, value, callback: CustomSpeedPropertyChanged);
+            set => this.SetProperty(ref this.customSpeedLettersSeparator, value, onChanged: CustomSpeedPropertyChanged);
         }
 
         public int CustomSpeedWordsSeparator
         {
             get => this.customSpeedWordsSeparator;
-            set => this.SetProperty(ref this.customSpeedWordsSeparator, value, callback: CustomSpeedPropertyChanged);
+            set => this.SetProperty(ref this.customSpeedWordsSeparator, value, onChanged: CustomSpeedPropertyChanged);
         }
 
         /// <summary>
@@ -112,34 +112,34 @@ namespace MorseCode.ViewModels
             get => this.customSpeedDotIsInvalid;
             // The callback runs only through SetProperty, which presumably skips it when the value
             // is unchanged.
-            set => this.SetProperty(ref this.customSpeedDotIsInvalid, value, callback: CustomSpeedValidityOrConsistencyCouldHaveChanged);
+            set => this.SetProperty(ref this.customSpeedDotIsInvalid, value, onChanged: CustomSpeedValidityOrConsistencyCouldHaveChanged);
         }
 
         public bool CustomSpeedDashIsInvalid
         {
             get => this.customSpeedDashIsInvalid;
-            set => this.SetProperty(ref this.customSpeedDashIsInvalid, value, callback: CustomSpeedValidityOrConsistencyCouldHaveChanged);
+            set => this.SetProperty(ref this.customSpeedDashIsInvalid, value, onChanged: CustomSpeedValidityOrConsistencyCouldHaveChanged);
         }
 
         public bool CustomSpeedSymbolSeparatorIsInvalid
         {
             get => this.customSpeedSymbolSeparatorIsInvalid;
             set => this.SetProperty(ref this.customSpeedSymbolSeparatorIsInvalid,
-                value, callback: CustomSpeedValidityOrConsistencyCouldHaveChanged);
+                value, onChanged: CustomSpeedValidityOrConsistencyCouldHaveChanged);
         }
 
         public bool CustomSpeedLetterSeparatorIsInvalid
         {
             get => this.customSpeedLetterSeparatorIsInvalid;
             set => this.SetProperty(ref this.customSpeedLetterSeparatorIsInvalid,
-                value, callback: CustomSpeedValidityOrConsistencyCouldHaveChanged);
+                value, onChanged: CustomSpeedValidityOrConsistencyCouldHaveChanged);
         }
 
         public bool CustomSpeedWordsSeparatorIsInvalid
         {
             get => this.customSpeedWordsSeparatorIsInvalid;
             set => this.SetProperty(ref this.customSpeedWordsSeparatorIsInvalid,
-                value, callback: CustomSpeedValidityOrConsistencyCouldHaveChanged);
+                value, onChanged: CustomSpeedValidityOrConsistencyCouldHaveChanged);
         }
 
         #endregion

@@ -30,25 +30,25 @@ namespace MorseCode.ViewModels
         public int LearningExtraDelayBefore
         {
             get => this.learningExtraDelayBefore;
-            set => this.SetProperty(ref this.learningExtraDelayBefore, value, callback: DelaysChanged);
+            set => this.SetProperty(ref this.learningExtraDelayBefore, value, onChanged: DelaysChanged);
         }
 
         public int LearningExtraDelayAfter
         {
             get => this.learningExtraDelayAfter;
-            set => this.SetProperty(ref this.learningExtraDelayAfter, value, callback: DelaysChanged);
+            set => this.SetProperty(ref this.learningExtraDelayAfter, value, onChanged: DelaysChanged);
         }
 
         public int TranslatorExtraDelayBefore
         {
             get => this.translatorExtraDelayBefore;
-            set => this.SetProperty(ref this.translatorExtraDelayBefore, value, callback: DelaysChanged);
+            set => this.SetProperty(ref this.translatorExtraDelayBefore, value, onChanged: DelaysChanged);
         }
 
         public int TranslatorExtraDelayAfter
         {
             get => this.translatorExtraDelayAfter;
-            set => this.SetProperty(ref this.translatorExtraDelayAfter, value, callback: DelaysChanged);
+            set => this.SetProperty(ref this.translatorExtraDelayAfter, value, onChanged: DelaysChanged);
         }
 
         /// <summary>
@@ -70,25 +70,25 @@ namespace MorseCode.ViewModels
         public bool LearningExtraDelayBeforeInvalid
         {
             get => this.learningExtraDelayBeforeInvalid;
-            set => this.SetProperty(ref this.learningExtraDelayBeforeInvalid, value, callback: DelaysValidityCouldHaveChanged);
+            set => this.SetProperty(ref this.learningExtraDelayBeforeInvalid, value, onChanged: DelaysValidityCouldHaveChanged);
         }
 
         public bool LearningExtraDelayAfterInvalid
         {
             get => this.learningExtraDelayAfterInvalid;
-            set => this.SetProperty(ref this.learningExtraDelayAfterInvalid, value, callback: DelaysValidityCouldHaveChanged);
+            set => this.SetProperty(ref this.learningExtraDelayAfterInvalid, value, onChanged: DelaysValidityCouldHaveChanged);
         }
 
         public bool TranslatorExtraDelayBeforeInvalid
         {
             get => this.translatorExtraDelayBeforeInvalid;
-            set => this.SetProperty(ref this.translatorExtraDelayBeforeInvalid, value, callback: DelaysValidityCouldHaveChanged);
+            set => this.SetProperty(ref this.translatorExtraDelayBeforeInvalid, value, onChanged: DelaysValidityCouldHaveChanged);
         }
 
         public bool TranslatorExtraDelayAfterInvalid
         {
             get => this.translatorExtraDelayAfterInvalid;
-            set => this.SetProperty(ref this.translatorExtraDelayAfterInvalid, value, callback: DelaysValidityCouldHaveChanged);
+            set => this.SetProperty(ref this.translatorExtraDelayAfterInvalid, value, onChanged: DelaysValidityCouldHaveChanged);
         }
         #endregion
 

@@ -29,7 +29,7 @@ namespace MorseCode.ViewModels
 			}
 			set
 			{
-				SetProperty(ref selectedTab, value, () =>
+				SetProperty(ref selectedTab, value, onChanged: () =>
 				{
 					OnPropertyChanged(nameof(SelectedTabIndex));
 				});
@@ -295,7 +295,7 @@ namespace MorseCode.ViewModels
 				}
 
 				string fileName = $"MorseHistory-{DateTimeService.SafeNow.DateToFileSuffixFormat()}";
-				await textFileSaverService.SaveBinaryAsync(content, BinaryFileType.LearningHistoryJson, cancellationToken, suggestedName: fileName);
+				await textFileSaverService.SaveBinaryAsync(content, BinaryFileType.LearningHistoryJson, cancellationToken, suggestedFileName: fileName);
 			}
 			catch (TaskCanceledException)
 			{
@@ -364,7 +364,7 @@ namespace MorseCode.ViewModels
 					// Only a wrong file type produces a toast; a plain cancel closes quietly.
 					if (importResult.Result == FileLoaderResult.ResultType.CanceledWrongFileTypeSelected)
 					{
-						toastService?.Show(Strings.ImportLearningHistoryWrongFileFormat, isError: true);
+						toastService?.Show(Strings.ImportLearningHistoryWrongFileFormat, longToast: true);
 					}
 
 					HistoryImportFinished = true;

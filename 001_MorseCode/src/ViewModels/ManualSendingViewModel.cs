@@ -61,7 +61,7 @@ namespace MorseCode.ViewModels
 				// The old type is captured before SetProperty overwrites the field, because
 				// OutputTypeUpdated must release the old output object and not the new one.
 				ManualSendingOutputType oldOutput = outputType;
-				SetProperty(ref outputType, value, async () =>
+				SetProperty(ref outputType, value, onChanged: async () =>
 				{
 					await OutputTypeUpdated(oldOutput).ConfigureAwait(false);
 				});

@@ -49,7 +49,7 @@ namespace MorseCode.ViewModels
 			get => codesAreLoaded;
 			private set
 			{
-				SetProperty(ref codesAreLoaded, value, () =>
+				SetProperty(ref codesAreLoaded, value, onChanged: () =>
 				{
 					((Command)SearchCommand).ChangeCanExecute();
 				});
@@ -125,7 +125,7 @@ namespace MorseCode.ViewModels
 			List<MorseCodeItem> unofficialCodes = displayItems.Where(code => code.IsUnofficial).ToList();
 
 			if (officialCodes.Count > 0)
-				result.Add(new MorseCodeItemsGroup(name: string.Empty, shortName: string.Empty, codes: officialCodes, isExpanded: true));
+				result.Add(new MorseCodeItemsGroup(name: string.Empty, description: string.Empty, items: officialCodes, isFirstItem: true));
 
 			if (unofficialCodes.Count > 0)
 			{
@@ -136,7 +136,7 @@ namespace MorseCode.ViewModels
 
 				// The unofficial group starts expanded only when there is no official group, so a
 				// search that matches only unofficial codes does not show a collapsed list.
-				result.Add(new MorseCodeItemsGroup(name: Strings.UnofficialCodes, shortName: additionalText, codes: unofficialCodes, isExpanded: result.Count == 0));
+				result.Add(new MorseCodeItemsGroup(name: Strings.UnofficialCodes, description: additionalText, items: unofficialCodes, isFirstItem: result.Count == 0));
 			}
 
 			return result;
@@ -148,7 +148,7 @@ namespace MorseCode.ViewModels
 			get => searchText;
 			set
 			{
-				SetProperty(ref searchText, value, () => {
+				SetProperty(ref searchText, value, onChanged: () => {
 					ApplyFilters();
 				});
 			}
@@ -340,7 +340,7 @@ namespace MorseCode.ViewModels
 
 				await Task.Run(async () =>
 				{
-					playbackStatus = await morsePlayer.PlayAsync(codeToBePlayed, letterIndex: 0, morsePlayerCts.Token, mlmStopwatch: null, NameForDebugging);
+					playbackStatus = await morsePlayer.PlayAsync(codeToBePlayed, startingPosition: 0, morsePlayerCts.Token, progress: null, NameForDebugging);
 					playbackError = morsePlayer?.ErrorMessage;
 				});
 

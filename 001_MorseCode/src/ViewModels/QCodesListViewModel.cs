@@ -42,7 +42,7 @@ namespace MorseCode.ViewModels
             {
                 // The search command's CanExecute depends on this flag, so it has to be re-queried
                 // on every change, or search stays disabled after loading.
-                SetProperty(ref codesAreLoaded, value, action: () =>
+                SetProperty(ref codesAreLoaded, value, onChanged: () =>
                 {
                     ((Command<string>)SearchCommand).ChangeCanExecute();
                 });
@@ -79,7 +79,7 @@ namespace MorseCode.ViewModels
         public string SearchText
         {
             get => searchText;
-            set => SetProperty(ref searchText, value, action: () =>
+            set => SetProperty(ref searchText, value, onChanged: () =>
             {
                 ApplyFilters();
             });
@@ -326,8 +326,7 @@ namespace MorseCode.ViewModels
                     playbackStatus = await morsePlayer.PlayAsync(
                         morseCode,
                         cancellationToken: morsePlayerCts.Token,
-                        nameForDebugging: NameForDebugging,
-                        repeatCount: 0);
+                        callerNameForErrorReporting: NameForDebugging);
 
                     // The error is read right after PlayAsync. The player may be released
                     // meanwhile, hence the null check.

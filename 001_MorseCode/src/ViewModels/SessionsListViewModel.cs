@@ -23,7 +23,7 @@ namespace MorseCode.ViewModels
             get => sessions;
             // The totals are derived from Sessions, so they must be re-raised whenever the
             // collection is replaced.
-            private set => SetProperty(ref sessions, value, action: () =>
+            private set => SetProperty(ref sessions, value, onChanged: () =>
             {
                 OnPropertyChanged(nameof(SessionsCount));
                 OnPropertyChanged(nameof(AnsweredQuestionsCount));

@@ -142,7 +142,7 @@ namespace MorseCode.ViewModels
                 });
         }
 
-        TimerMode timerMode = TimerMode.NoTimer;
+        TimerMode timerMode = TimerMode.Off;
         public TimerMode TimerMode
         {
             get => timerMode;
@@ -155,7 +155,7 @@ namespace MorseCode.ViewModels
                 });
         }
 
-        public bool TimerIsEnabled => TimerMode != TimerMode.NoTimer;
+        public bool TimerIsEnabled => TimerMode != TimerMode.Off;
 
         int timeLimitForAnswerSeconds;
         public int TimeLimitForAnswerSeconds
@@ -690,7 +690,7 @@ namespace MorseCode.ViewModels
 
                 SpeedIsStandardSpeed = true;
                 SpeedInWordsPerMinute = (int)speed.WordsPerMinute;
-                var farnsworthSpeed = speed.FarnsworthWordsPerMinute?.Apply(x => (int)x);
+                var farnsworthSpeed = (int?)speed.FarnsworthWordsPerMinute;
                 // A Farnsworth speed equal to the normal speed has no effect, so it is dropped and
                 // Farnsworth is turned off.
                 if (farnsworthSpeed == SpeedInWordsPerMinute)
@@ -715,7 +715,7 @@ namespace MorseCode.ViewModels
             {
                 SpeedIsStandardSpeed = true;
                 SpeedInWordsPerMinute = (int)standardSpeed.WordsPerMinute;
-                var farnsworthSpeed = standardSpeed.FarnsworthWordsPerMinute?.Apply(x => (int)x);
+                var farnsworthSpeed = (int?)standardSpeed.FarnsworthWordsPerMinute;
                 SetFarnsworthSpeed(farnsworthSpeed);
             }
             else if (speed is CustomMorseSpeed customSpeed)

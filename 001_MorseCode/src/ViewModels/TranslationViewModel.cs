@@ -53,7 +53,7 @@ namespace MorseCode.ViewModels
         /// Extended codes are not accepted, so text using them is neither detected as Morse nor
         /// counted as valid Morse input.
         /// </summary>
-        private MorseTextValidator morseValidator = new MorseTextValidator(extendedMorseCodesAreSupported: false);
+        private MorseTextValidator morseValidator = new MorseTextValidator(singleLetterOnly: false);
 
         private bool isBusy = false;
         private bool codesAreLoaded = false;
@@ -120,7 +120,7 @@ namespace MorseCode.ViewModels
             private set => SetProperty(
                 ref codesAreLoaded,
                 value,
-                changed: () =>
+                onChanged: () =>
                 {
                     ((Command)TranslateCommand).ChangeCanExecute();
                 });
@@ -134,7 +134,7 @@ namespace MorseCode.ViewModels
             set => SetProperty(
                 ref qCodesTranslationEnabled,
                 value,
-                changed: () =>
+                onChanged: () =>
                 {
                     if (IsTextEditable && !string.IsNullOrEmpty(Text))
                     {
@@ -160,7 +160,7 @@ namespace MorseCode.ViewModels
             private set => SetProperty(
                 ref isPlaying,
                 value,
-                changed: () =>
+                onChanged: () =>
                 {
                     OnPropertyChanged(nameof(IsNotPlaying));
                     OnPropertyChanged(nameof(CanStartPlaying));
@@ -207,7 +207,7 @@ namespace MorseCode.ViewModels
             set => SetProperty(
                 ref playingIsPaused,
                 value,
-                changed: () =>
+                onChanged: () =>
                 {
                     OnPropertyChanged(nameof(CanPausePlaying));
                     OnPropertyChanged(nameof(CanResumePlaying));
@@ -229,7 +229,7 @@ namespace MorseCode.ViewModels
             set => SetProperty(
                 ref playedTextColor,
                 value,
-                changed: () =>
+                onChanged: () =>
                 {
                     ClearFormattedOriginalTextCache();
                     ClearFormattedTranslatedTextCache();
@@ -245,7 +245,7 @@ namespace MorseCode.ViewModels
             private set => SetProperty(
                 ref translationDirection,
                 value,
-                changed: () =>
+                onChanged: () =>
                 {
                     OnPropertyChanged(nameof(TranslationDirectionAsString));
                     OnPropertyChanged(nameof(IsTranslatingFromMorse));
@@ -305,7 +305,7 @@ namespace MorseCode.ViewModels
             SetProperty(
                 ref text,
                 newText,
-                changed: () =>
+                onChanged: () =>
                 {
                     // The direction is detected before translating, so the new text is translated
                     // in its detected direction.
@@ -350,7 +350,7 @@ namespace MorseCode.ViewModels
             {
                 try
                 {
-                    SetProperty(ref translation, value, changed: OnTranslationChanged);
+                    SetProperty(ref translation, value, onChanged: OnTranslationChanged);
                 }
                 catch (Exception exception)
                 {
@@ -540,7 +540,7 @@ namespace MorseCode.ViewModels
             private set => SetProperty(
                 ref formattedOriginalText,
                 value,
-                changed: () =>
+                onChanged: () =>
                 {
                 });
         }
@@ -553,7 +553,7 @@ namespace MorseCode.ViewModels
             private set => SetProperty(
                 ref formattedTranslation,
                 value,
-                changed: () =>
+                onChanged: () =>
                 {
                 });
         }
@@ -750,13 +750,13 @@ namespace MorseCode.ViewModels
                 if (determinedSeparator == DeterminedMorseCodeSeparator.Slash &&
                     settings.LettersSeparator == " ")
                 {
-                    toastService?.Show(Strings.WrongSeparatorSlashInsteadOfSpaceIs, isLong: true);
+                    toastService?.Show(Strings.WrongSeparatorSlashInsteadOfSpaceIs, longToast: true);
                     wrongSeparatorWarningWasDisplayed = true;
                 }
                 else if (determinedSeparator == DeterminedMorseCodeSeparator.Space &&
                          settings.LettersSeparator == "/")
                 {
-                    toastService?.Show(Strings.WrongSeparatorSpaceInsteadOfSlash, isLong: true);
+                    toastService?.Show(Strings.WrongSeparatorSpaceInsteadOfSlash, longToast: true);
                     wrongSeparatorWarningWasDisplayed = true;
                 }
             }
@@ -819,13 +819,13 @@ namespace MorseCode.ViewModels
                 await Xamarin.Essentials.Clipboard.SetTextAsync(GetTranslationFormattedForSharing());
                 if (ClipboardTools.ShouldShowToastAfterCopyingToClipboard())
                 {
-                    toastService?.Show(Strings.TranslationCopiedToTheClipboard, isLong: true);
+                    toastService?.Show(Strings.TranslationCopiedToTheClipboard, longToast: true);
                 }
             }
             catch (Exception ex)
             {
                 var error = $"Error when copying the translation into the clipboard: {ex.Message}";
-                toastService?.Show(error, isLong: true);
+                toastService?.Show(error, longToast: true);
                 Logger.LogError(error, ex);
             }
         }
@@ -844,7 +844,7 @@ namespace MorseCode.ViewModels
             catch (Exception ex)
             {
                 var error = $"Error when sharing the text: {ex.Message}";
-                toastService?.Show(error, isLong: true);
+                toastService?.Show(error, longToast: true);
                 Logger.LogError(error, ex);
             }
         }
@@ -862,7 +862,7 @@ namespace MorseCode.ViewModels
 
             if (string.IsNullOrEmpty(textFromClipboard))
             {
-                toastService?.Show(Strings.ClipboardIsEmpty, isLong: true);
+                toastService?.Show(Strings.ClipboardIsEmpty, longToast: true);
                 return;
             }
 
@@ -942,7 +942,7 @@ namespace MorseCode.ViewModels
             }
             catch (Exception ex)
             {
-                toastService?.Show(ex.Message, isLong: true);
+                toastService?.Show(ex.Message, longToast: true);
             }
         }
 
@@ -954,7 +954,7 @@ namespace MorseCode.ViewModels
             }
             catch (Exception ex)
             {
-                toastService?.Show(ex.Message, isLong: true);
+                toastService?.Show(ex.Message, longToast: true);
             }
         }
 
@@ -1038,9 +1038,9 @@ namespace MorseCode.ViewModels
                 var wordGenerator = RandomWordsGenerator.CreateFromTextFile(
                     wordListFileName,
                     LanguageSelectorService.SpecialCasesHandlingForCurrentLanguage,
-                    learningLevel: currentLevelLearned);
+                    onlyWordsForThisLearningLevel: currentLevelLearned);
 
-                var randomText = wordGenerator.GetWords();
+                var randomText = wordGenerator.GetWords(10);
 
                 Text = randomText;
                 TranslationDirection = Direction.ToMorse;
@@ -1066,7 +1066,7 @@ namespace MorseCode.ViewModels
                     var wordGenerator = RandomWordsGenerator.CreateFromTextFile(
                         wordListFileName,
                         LanguageSelectorService.SpecialCasesHandlingForCurrentLanguage,
-                        learningLevel: level);
+                        onlyWordsForThisLearningLevel: level);
 
                     var wordsPreview = string.Join(" ", wordGenerator.Words.Take(30));
                     stringBuilder.AppendLine($"Level {i} (words {wordGenerator.Words.Count}): {wordsPreview}");
@@ -1222,14 +1222,14 @@ namespace MorseCode.ViewModels
 
             // Only a finished run starts over from the beginning; a cancelled run keeps its
             // position for resume or seek.
-            if (playingResult == PlayingResult.Finished)
+            if (playingResult == PlayingResult.Completed)
             {
                 PlayingPosition = 0;
             }
 
             // A cancelled run leaves IsPlaying set, because the stop, pause or seek that cancelled
             // it manages that state.
-            if (playingResult == PlayingResult.Finished || playingResult == PlayingResult.Failed)
+            if (playingResult == PlayingResult.Completed || playingResult == PlayingResult.Failed)
             {
                 IsPlaying = false;
                 PlayingIsPaused = false;
@@ -1240,7 +1240,7 @@ namespace MorseCode.ViewModels
             if (playingResult == PlayingResult.Failed)
             {
                 var error = string.Format(Strings.ErrorOccurredWhenPlaying, player.ErrorMessage);
-                toastService?.Show(error, isLong: true);
+                toastService?.Show(error, longToast: true);
             }
 
             morsePlayerCts = null;

@@ -111,7 +111,7 @@ namespace MorseCode.ViewModels
             return SetProperty(ref backingStore, value, propertyName, onChanged);
         }
 
-        protected void OnPropertyChanged(string propertyName) =>
+        protected void OnPropertyChanged([CallerMemberName] string propertyName = "") =>
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
 }

@@ -9,11 +9,6 @@ namespace MorseCode.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MorseCodesListPage : ContentPage
 	{
-		public MorseCodesListPage ()
-		{
-			InitializeComponent ();
-		}
-
 		/// <summary>
 		/// Page-level resources take precedence over application ones. The application indexer
 		/// throws KeyNotFoundException when a key exists in neither dictionary.

@@ -3,7 +3,6 @@ using MorseCode.Models;
 using MorseCode.Resources;
 using MorseCode.Services;
 using MorseCode.Services.Settings;
-using MorseCode.Styles;
 using MorseCode.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -40,6 +39,7 @@ namespace MorseCode.Views
             // against the view model as soon as they are created.
             BindingContext = ViewModel;
             InitializeComponent();
+            CodesList.ItemTemplate = new DataTemplate(CreateMorseCodeItemView);
             infoToolbarItem = CreateInfoToolbarItem();
             if (ShowBigMorseKeyboard)
                 searchBarGrid.ColumnDefinitions[1].Width = 0;

@@ -11,6 +11,11 @@ namespace MorseCode.Views
 	[XamlFilePath("Views\\QCodesListPage.xaml")]
 	public partial class QCodesListPage : ContentPage
 	{
+		private QCodesListPage @this;
+		private ExtendedSearchBar searchBar;
+		private CollectionViewWithHorizontalSwipe CodesList;
+		private ListView CodesListUwp;
+
 		[GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
 		private void InitializeComponent()
 		{
@@ -46,19 +51,12 @@ namespace MorseCode.Views
 			resources.Add("concatLinesMultiConverter", new ConcatLinesMultiConverter());
 			resources.Add("allStringsEqualsMutiConvertor", new AllStringsEqualsMutiConvertor());
 			resources.Add("allStringsAreNotEqualMutiConvertor", new AllStringsAreNotEqualMutiConvertor());
+			resources.Add("periodsToDotsConverter", new PeriodsToDotsConverter());
 
-			var morseCodeTemplate = new DataTemplate();
-			var morseCodeTemplateLoader = new MorseCodeTemplateLoader();
-			morseCodeTemplateLoader.parentValues = new object[] { morseCodeTemplate, resources, this };
-			morseCodeTemplateLoader.root = this;
-			((IDataTemplate)morseCodeTemplate).LoadTemplate = morseCodeTemplateLoader.LoadDataTemplate;
+			var morseCodeTemplate = new DataTemplate(CreateQCodeItemView);
 			resources.Add("morseCodeTemplate", morseCodeTemplate);
 
-			var morseCodeTemplateUwp = new DataTemplate();
-			var morseCodeTemplateUwpLoader = new MorseCodeTemplateUwpLoader();
-			morseCodeTemplateUwpLoader.parentValues = new object[] { morseCodeTemplateUwp, resources, this };
-			morseCodeTemplateUwpLoader.root = this;
-			((IDataTemplate)morseCodeTemplateUwp).LoadTemplate = morseCodeTemplateUwpLoader.LoadDataTemplate;
+			var morseCodeTemplateUwp = new DataTemplate(() => new ViewCell { View = CreateQCodeItemView() });
 			resources.Add("morseCodeTemplateUwp", morseCodeTemplateUwp);
 
 			SetValue(Page.TitleProperty, Strings.QCodes);

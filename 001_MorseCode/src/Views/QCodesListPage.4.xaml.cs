@@ -11,20 +11,8 @@ using AndroidSpecific = Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 
 namespace MorseCode.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class QCodesListPage
 	{
-		public QCodesListPage()
-		{
-			InitializeComponent();
-
-			// On UWP the navigation bar is hidden for this page.
-			if (Device.RuntimePlatform == Device.UWP)
-			{
-				NavigationPage.SetHasNavigationBar(this, false);
-			}
-		}
-
 		/// <summary>
 		/// Looks in the page's own resources first and falls back to the application resources; a
 		/// key missing from both makes the indexer throw.

@@ -75,7 +75,7 @@ namespace MorseCode.Views
 		}
 
 		private void ShowInfo() =>
-			DisplayAlert(Resources.Strings.WhatAreQCodesTitle, Resources.Strings.WhatAreQCodesText, Resources.Strings.OK);
+			DisplayAlert(MorseCode.Resources.Strings.WhatAreQCodesTitle, MorseCode.Resources.Strings.WhatAreQCodesText, MorseCode.Resources.Strings.OK);
 
 		private async void SwipedToAnotherTab(object sender, EventArgs e)
 		{

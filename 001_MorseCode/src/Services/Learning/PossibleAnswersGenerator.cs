@@ -57,7 +57,7 @@ namespace MorseCode.Services.Learning
             possibleAnswersList.Add(question.CorrectAnswer);
 
             // generate false answers, where correct answers are skipped
-            var possibleFalseAnswersList = ItemsInThisLevel.Select(item => question.QuestionType == LearningTrainerQuestionType.Sound ? item.MorseCode : item.Meaning).Where(answer => answer != question.CorrectAnswer).ToList();
+            var possibleFalseAnswersList = ItemsInThisLevel.Select(item => question.QuestionType == QuestionType.TextToMorse ? item.MorseCode : item.Meaning).Where(answer => answer != question.CorrectAnswer).ToList();
 
             // randomly shuffle possible false answers
             possibleFalseAnswersList = RandomShuffle(possibleFalseAnswersList, random);
@@ -76,7 +76,7 @@ namespace MorseCode.Services.Learning
             possibleAnswersList = RandomShuffle(possibleAnswersList, random);
 
             // change the characters separator in morse code if it is required
-            if (question.QuestionType == LearningTrainerQuestionType.Sound)
+            if (question.QuestionType == QuestionType.TextToMorse)
             {
                 // The separator swap runs after shuffling and is applied to the correct answer as
                 // well, so it still matches the morse text shown with the question.

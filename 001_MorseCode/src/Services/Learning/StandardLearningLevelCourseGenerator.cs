@@ -53,7 +53,7 @@ namespace MorseCode.Services.Learning
             // Requests above the last level are clamped to it. Values below 1 are not clamped.
             if (level > LastLevel) level = LastLevel;
 
-            LevelIntroduction levelIntroductionMessageType = level == 1 ? LevelIntroduction.FirstLevelHasBeenGeneratedNowIntroductionFollows : LevelIntroduction.None;
+            LevelIntroduction levelIntroductionMessageType = level == 1 ? LevelIntroduction.FirstLevelIntro : LevelIntroduction.None;
 
             return new StandardLearningLevel
             {

@@ -53,7 +53,7 @@ namespace MorseCode.Services.Players
 
         public static MorsePlayer CreateWithFlashlightOutput(MorseCode.Services.Players.SendingSpeed.IMorseSpeed morseSpeed, bool useLegacyFlashlight)
         {
-            return new MorsePlayer(new Flashlight.FlashlightOutput(morseSpeed, useLegacyFlashlight), morseSpeed);
+            return new MorsePlayer(new Flashlight.FlashlightOutput(morseSpeed, useLegacyFlashlight ? new FlashlightServiceDefaultImplementation() : DependencyService.Get<IFlashlightService>()), morseSpeed);
         }
 
         public static MorsePlayer CreateWithVibrationsOutput(MorseCode.Services.Players.SendingSpeed.IMorseSpeed morseSpeed)

@@ -233,9 +233,9 @@ namespace MorseCode.Views.Settings
         {
             // A null result leaves the frequency unchanged; accepted values lie in 300 to 1500.
             int? newValue = await SettingsViewModel.DisplayPromptAndTryGetValue(
-                parentPage: this,
-                label: Strings.Frequency,
-                currentValue: viewModel.ToneFrequency,
+                page: this,
+                title: Strings.Frequency,
+                initialValue: viewModel.ToneFrequency,
                 minValue: 300,
                 maxValue: 1500);
 
@@ -248,9 +248,9 @@ namespace MorseCode.Views.Settings
         async void SetVolumeValue(object sender, EventArgs e)
         {
             int? newValue = await SettingsViewModel.DisplayPromptAndTryGetValue(
-                parentPage: this,
-                label: Strings.Volume,
-                currentValue: viewModel.Volume,
+                page: this,
+                title: Strings.Volume,
+                initialValue: viewModel.Volume,
                 minValue: 5,
                 maxValue: 100);
 
@@ -268,9 +268,9 @@ namespace MorseCode.Views.Settings
             var maxValuePercents = viewModel.ConvertNoiseLevelToPercents(10);
 
             int? newValue = await SettingsViewModel.DisplayPromptAndTryGetValue(
-                parentPage: this,
-                label: Strings.AddedNoise,
-                currentValue: viewModel.NoiseLevelAsPercents,
+                page: this,
+                title: Strings.AddedNoise,
+                initialValue: viewModel.NoiseLevelAsPercents,
                 minValue: minValuePercents,
                 maxValue: maxValuePercents);
 
@@ -283,9 +283,9 @@ namespace MorseCode.Views.Settings
         async void SetTimeLimitValue(object sender, EventArgs e)
         {
             int? newValue = await SettingsViewModel.DisplayPromptAndTryGetValue(
-                parentPage: this,
-                label: Strings.TimeLimitValue,
-                currentValue: viewModel.TimeLimitForAnswerSeconds,
+                page: this,
+                title: Strings.TimeLimitValue,
+                initialValue: viewModel.TimeLimitForAnswerSeconds,
                 minValue: 1,
                 maxValue: 15);
 

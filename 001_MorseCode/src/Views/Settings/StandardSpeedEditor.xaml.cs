@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MorseCode.Views.Settings
 {
-	[XamlFilePath("Views\\Settings\\StandardSpeedEditor.xaml")]
 	public partial class StandardSpeedEditor : ContentView
 	{
 		public StandardSpeedEditor()

@@ -1,9 +1,16 @@
+using MorseCode.Resources;
 using MorseCode.Services;
+using Xamarin.Forms;
 
 namespace MorseCode.Views.Translating
 {
     public class EncryptMessagePage : EnterPasswordPage
     {
+        public EncryptMessagePage()
+            : base(Strings.EncryptText, Strings.EnterPasswordForEncryptionInstruction, new Size(300, 250), new Size(500, 450), Strings.InfoAboutVigenereCipher, GetInfoLinkUrl())
+        {
+        }
+
         private static string GetInfoLinkUrl()
         {
             LanguageSelectorService languageSelector = new LanguageSelectorService();

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using MorseCode.Services;
+using MorseCode.Services.SimpleCiphers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -11,7 +12,7 @@ namespace MorseCode.Views.Translating
 	public partial class EnterPasswordPage : DefaultPopup
 	{
 		private string typedPassword;
-		private SimpleCiphers.DecryptMessagePreviewer messagePreviewer;
+		private DecryptMessagePreviewer messagePreviewer;
 
 		public string PageTitle { get; set; }
 
@@ -61,7 +62,7 @@ namespace MorseCode.Views.Translating
 
 		public string ConfirmedPassword { get; set; }
 
-		public EnterPasswordPage(string pageTitle, string infoText, Size minSize, Size maxSize, string infoLinkTitle = null, string infoLinkUrl = null, SimpleCiphers.DecryptMessagePreviewer messagePreviewer = null)
+		public EnterPasswordPage(string pageTitle, string infoText, Size minSize, Size maxSize, string infoLinkTitle = null, string infoLinkUrl = null, DecryptMessagePreviewer messagePreviewer = null)
 		{
 			this.PageTitle = pageTitle;
 			this.InfoText = infoText;

@@ -78,7 +78,7 @@ namespace MorseCode.Views.Learning.History.CharactersHistory
                 Services.Logger.LogError("History for character " + character + " not found.", ex);
                 // The catch can run off the UI thread, because the awaits above use
                 // ConfigureAwait(false), so the toast is posted to the main thread.
-                MainThread.BeginInvokeOnMainThread(() => { toastService?.Show(ex.Message, forceLongDisplay: true); });
+                MainThread.BeginInvokeOnMainThread(() => { toastService?.Show(ex.Message, longToast: true); });
                 return null;
             }
         }

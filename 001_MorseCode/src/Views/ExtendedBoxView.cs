@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace MorseCode.Views
+{
+    public class ExtendedBoxView : BoxView
+    {
+    }
+}

@@ -1,0 +1,60 @@
+// Stand-in for the Java.Lang binding of Mono.Android: the base object and the exceptions 002 uses.
+using System;
+
+namespace Java.Lang
+{
+    public class Object : IDisposable
+    {
+        public IntPtr Handle { get; } = new IntPtr(1);
+
+        public void Dispose()
+        {
+            Dispose(true);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+    }
+
+    public sealed class Boolean : Object
+    {
+        public static Boolean True { get; } = new Boolean(true);
+        public static Boolean False { get; } = new Boolean(false);
+
+        public Boolean(bool value)
+        {
+            Value = value;
+        }
+
+        public bool Value { get; }
+
+        public override bool Equals(object obj) => obj is Boolean b && b.Value == Value;
+
+        public override int GetHashCode() => Value.GetHashCode();
+    }
+
+    public class Throwable : System.Exception
+    {
+        public Throwable() { }
+        public Throwable(string message) : base(message) { }
+    }
+
+    public class Exception : Throwable
+    {
+        public Exception() { }
+        public Exception(string message) : base(message) { }
+    }
+
+    public class RuntimeException : Exception
+    {
+        public RuntimeException() { }
+        public RuntimeException(string message) : base(message) { }
+    }
+
+    public class IllegalStateException : RuntimeException
+    {
+        public IllegalStateException() { }
+        public IllegalStateException(string message) : base(message) { }
+    }
+}
