@@ -29,6 +29,11 @@ namespace AndroidX.AppCompat.Widget
             AddView(new LinearLayout(context));
             ((ViewGroup)GetChildAt(0)).AddView(new AppCompatAutoCompleteTextView(context));
         }
+
+        public void SetQuery(string query, bool submit)
+        {
+            ((TextView)((ViewGroup)GetChildAt(0)).GetChildAt(0)).Text = query;
+        }
     }
 }
 

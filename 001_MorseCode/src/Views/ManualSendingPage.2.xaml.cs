@@ -8,6 +8,13 @@ namespace MorseCode.Views
 {
     public partial class ManualSendingPage : ContentPage
     {
+        private ManualSendingPage @this;
+        private Grid pageGrid;
+        private RadioButton RadioOutputSound;
+        private RadioButton RadioOutputFlashlight;
+        private RadioButton RadioOutputVibrations;
+        private ImageButton sendButton;
+
         /// <summary>
         /// Builds the page in code: names are registered before resources, and resources are added
         /// before anything that looks them up, since FindStaticResource only sees keys already
@@ -68,10 +75,7 @@ namespace MorseCode.Views
             this.Resources.Add("UnderRadioBackgroundBrushLight", new SolidColorBrush((Color)FindStaticResource("PageBackgroundColorLight")));
             this.Resources.Add("UnderRadioBackgroundBrushDark", new SolidColorBrush(Color.Transparent));
 
-            var bigRadioButtonTemplateLoader = new ak();
-            var bigRadioButtonTemplate = new ControlTemplate(bigRadioButtonTemplateLoader.LoadDataTemplate);
-            bigRadioButtonTemplateLoader.parentValues = new object[] { bigRadioButtonTemplate, this };
-            bigRadioButtonTemplateLoader.root = this;
+            var bigRadioButtonTemplate = new ControlTemplate(LoadDataTemplate);
             this.Resources.Add("BigRadioButtonTemplate", bigRadioButtonTemplate);
 
             var bigRadioButtonStyle = new Style(typeof(RadioButton));

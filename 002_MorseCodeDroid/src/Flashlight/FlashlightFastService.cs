@@ -4,6 +4,8 @@ using MorseCode.Services;
 using System.Threading;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MorseCode.Droid.Flashlight.FlashlightFastService))]
+
 namespace MorseCode.Droid.Flashlight;
 
 /// <summary>

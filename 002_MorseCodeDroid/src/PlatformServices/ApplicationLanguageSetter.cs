@@ -4,6 +4,8 @@ using MorseCode.Models;
 using MorseCode.Services;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MorseCode.Droid.PlatformServices.ApplicationLanguageSetter))]
+
 namespace MorseCode.Droid.PlatformServices;
 
 public class ApplicationLanguageSetter : IApplicationLanguageSetter

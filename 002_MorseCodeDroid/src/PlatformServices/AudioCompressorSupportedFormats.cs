@@ -3,6 +3,8 @@ using System;
 using MorseCode.Models.Sounds;
 
 
+[assembly: Xamarin.Forms.Dependency(typeof(MorseCode.Droid.PlatformServices.AudioCompressorSupportedFormats))]
+
 namespace MorseCode.Droid.PlatformServices
 {
     public class AudioCompressorSupportedFormats : IAudioCompressorSupportedFormats

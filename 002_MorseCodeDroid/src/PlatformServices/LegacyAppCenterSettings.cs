@@ -8,6 +8,8 @@ using MorseCode.Services;
 using MorseCode.Services.Settings;
 
 
+[assembly: Xamarin.Forms.Dependency(typeof(MorseCode.Droid.PlatformServices.LegacyAppCenterSettings))]
+
 namespace MorseCode.Droid.PlatformServices
 {
     /// <summary>

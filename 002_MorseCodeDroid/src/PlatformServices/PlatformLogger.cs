@@ -1,6 +1,8 @@
 using MorseCode.Services;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MorseCode.Droid.PlatformServices.PlatformLogger))]
+
 namespace MorseCode.Droid.PlatformServices
 {
     public class PlatformLogger : IPlatformLogger

@@ -3,6 +3,8 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Dependency(typeof(MorseCode.Droid.PlatformServices.StatusBar))]
+
 namespace MorseCode.Droid.PlatformServices
 {
     public class StatusBar : IStatusBar

@@ -18,6 +18,8 @@ using Xamarin.CommunityToolkit.Extensions;
 using MorseCode.Services;
 
 
+[assembly: Dependency(typeof(MorseCode.Droid.PlatformServices.TextFileLoaderCustom))]
+
 namespace MorseCode.Droid.PlatformServices
 {
     /// <summary>
@@ -30,6 +32,7 @@ namespace MorseCode.Droid.PlatformServices
         private const string FilePickerTitle = "Select file";
         private const int OpenFileCode = 1413;
         private const int FlagVirtualDocument = 512; // DocumentsContract.Document.FLAG_VIRTUAL_DOCUMENT
+        private const string ColumnDisplayName = "_display_name"; // OpenableColumns.DISPLAY_NAME
 
 
         public int? ShowWarningForTextsLongerThan { get; set; }
@@ -64,15 +67,15 @@ namespace MorseCode.Droid.PlatformServices
             string requiredFileExtension;
             switch (fileType)
             {
-                case BinaryFileType.WavFile:
+                case BinaryFileType.Wav:
                     requiredFileExtension = "wav";
                     break;
 
-                case BinaryFileType.JsonFile:
+                case BinaryFileType.LearningHistoryJson:
                     requiredFileExtension = "json";
                     break;
 
-                case BinaryFileType.TextFile:
+                case BinaryFileType.Txt:
                     requiredFileExtension = "txt";
                     break;
 
@@ -151,6 +154,12 @@ namespace MorseCode.Droid.PlatformServices
                     Android.Net.Uri uri = data.Data;
                     Services.Logger.LogInfo($"Open {uri} for reading");
                     TestAndLogVirtualFile(uri);
+
+                    if (!CheckExtension(GetColumnValue(uri, ColumnDisplayName) ?? uri.ToString(), lastRequiredFileExtension))
+                    {
+                        tcs?.TrySetResult(new FileLoaderResult(FileLoaderResult.ResultType.CanceledWrongFileTypeSelected));
+                        return;
+                    }
 
                     try
                     {

@@ -11,6 +11,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Encoding = System.Text.Encoding;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MorseCode.Droid.PlatformServices.TextFileSaver))]
+
 namespace MorseCode.Droid.PlatformServices
 {
     /// <summary>
@@ -27,7 +29,7 @@ namespace MorseCode.Droid.PlatformServices
         /// cancelled on dialog cancel or token cancel, faulted on write errors.
         /// </summary>
         private TaskCompletionSource<string> tcs;
-        private BinaryFileType lastFileType = BinaryFileType.TextFile;
+        private BinaryFileType lastFileType = BinaryFileType.Txt;
 
         private string textContentToSave;
         private byte[] binaryContentToSave;
@@ -54,7 +56,7 @@ namespace MorseCode.Droid.PlatformServices
             textContentToSave = content;
             binaryContentToSave = null;
             fileContentProvider = null;
-            await ShowDialogAsync(BinaryFileType.TextFile, suggestedFileName).ConfigureAwait(false);
+            await ShowDialogAsync(BinaryFileType.Txt, suggestedFileName).ConfigureAwait(false);
         }
 
         public async Task SaveBinaryAsync(byte[] fileContent, BinaryFileType fileType, CancellationToken cancellationToken, string suggestedFileName = null)
@@ -102,7 +104,7 @@ namespace MorseCode.Droid.PlatformServices
 
             switch (fileType)
             {
-                case BinaryFileType.WavUncompressed:
+                case BinaryFileType.Wav:
                     fileExtension = "wav";
                     mimeType = "audio/x-wav";
                     break;
@@ -112,12 +114,12 @@ namespace MorseCode.Droid.PlatformServices
                     mimeType = "audio/mp4a-latm";
                     break;
 
-                case BinaryFileType.Json:
+                case BinaryFileType.LearningHistoryJson:
                     fileExtension = "json";
                     mimeType = "application/json";
                     break;
 
-                case BinaryFileType.TextFile:
+                case BinaryFileType.Txt:
                     fileExtension = "txt";
                     mimeType = "text/plain";
                     break;

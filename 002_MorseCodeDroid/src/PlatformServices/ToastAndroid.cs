@@ -1,6 +1,8 @@
 using Android.Content;
 using MorseCode.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MorseCode.Droid.PlatformServices.ToastAndroid))]
+
 namespace MorseCode.Droid.PlatformServices
 {
     public class ToastAndroid : IToast
@@ -8,7 +10,7 @@ namespace MorseCode.Droid.PlatformServices
         /// <summary>
         /// Uses the application context, so a toast can be shown without an activity reference.
         /// </summary>
-        public void Show(string text, bool longToast = false)
+        public void Show(string text, bool longToast = true)
         {
             var duration = longToast ? Android.Widget.ToastLength.Long : Android.Widget.ToastLength.Short;
             Android.Widget.Toast.MakeText(Android.App.Application.Context, text, duration).Show();

@@ -4,6 +4,8 @@ using Android.Views;
 using Xamarin.Forms.Platform.Android;
 using ItemsView = Xamarin.Forms.ItemsView;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(MorseCode.Views.CollectionViewWithHorizontalSwipe), typeof(MorseCode.Droid.Renderers.CollectionViewWithHorizontalSwipeRenderer))]
+
 namespace MorseCode.Droid.Renderers;
 
 /// <summary>

@@ -8,6 +8,8 @@ using Xamarin.Forms.Platform.Android;
 using ExtendedEditor = MorseCode.Views.ExtendedEditor;
 using Object = Java.Lang.Object;
 
+[assembly: ExportRenderer(typeof(MorseCode.Views.ExtendedEditor), typeof(MorseCode.Droid.Renderers.ExtendedEditorRenderer))]
+
 namespace MorseCode.Droid.Renderers;
 
 public class ExtendedEditorRenderer : EditorAppCompatRenderer
@@ -19,6 +21,17 @@ public class ExtendedEditorRenderer : EditorAppCompatRenderer
 
     public ExtendedEditorRenderer(Android.Content.Context context) : base(context)
     {
+    }
+
+    protected override void OnElementChanged(ElementChangedEventArgs<Editor> e)
+    {
+        base.OnElementChanged(e);
+
+        if (e.NewElement is ExtendedEditor element)
+        {
+            element.AddTextToCursorPosition = AddTextToCursorPosition;
+            element.DeleteCharFromCursorPosition = DeleteCharFromCursorPosition;
+        }
     }
 
     /// <summary>

@@ -11,6 +11,8 @@ using Xamarin.Forms.Platform.Android;
 using ExtendedEntry = MorseCode.Views.ExtendedEntry;
 using Object = Java.Lang.Object;
 
+[assembly: ExportRenderer(typeof(MorseCode.Views.ExtendedEntry), typeof(MorseCode.Droid.Renderers.ExtendedEntryRenderer))]
+
 namespace MorseCode.Droid.Renderers;
 
 public class ExtendedEntryRenderer : EntryAppCompatRenderer

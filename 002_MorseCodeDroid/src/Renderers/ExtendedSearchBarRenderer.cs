@@ -10,6 +10,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using ExtendedSearchBar = MorseCode.Views.ExtendedSearchBar;
 
+[assembly: ExportRenderer(typeof(MorseCode.Views.ExtendedSearchBar), typeof(MorseCode.Droid.Renderers.ExtendedSearchBarRenderer))]
+
 namespace MorseCode.Droid.Renderers;
 
 public class ExtendedSearchBarRenderer : SearchBarAppCompatRenderer

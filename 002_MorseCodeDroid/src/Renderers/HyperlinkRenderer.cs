@@ -7,6 +7,8 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.FastRenderers;
 using View = Android.Views.View;
 
+[assembly: ExportRenderer(typeof(MorseCode.Views.Hyperlink), typeof(MorseCode.Droid.Renderers.HyperlinkRenderer))]
+
 namespace MorseCode.Droid.Renderers
 {
     public class HyperlinkRenderer : Xamarin.Forms.Platform.Android.FastRenderers.LabelRenderer, View.IOnHoverListener

@@ -8,6 +8,8 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MorseCode.Droid.Sound.DotDashSoundsPlayerUsingAudioTrack))]
+
 namespace MorseCode.Droid.Sound;
 
 /// <summary>

@@ -7,6 +7,8 @@ using MorseCode.Services.Players.Speaker;
 using System;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MorseCode.Droid.Sound.OnOffSoundPlayerUsingAudiotrack))]
+
 namespace MorseCode.Droid.Sound;
 
 //Platform-specific implementation

@@ -13,6 +13,8 @@ using System.Threading.Tasks;
 
 using Logger = MorseCode.Services.Logger;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MorseCode.Droid.Sound.SingleSoundPlayerUsingMediaPlayer))]
+
 namespace MorseCode.Droid.Sound;
 
 /// <summary>

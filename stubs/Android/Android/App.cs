@@ -1,8 +1,12 @@
-// Stand-in for Android.App of Mono.Android: the activity with its lifecycle and results, and the application context.
+// Stand-in for Android.App of Mono.Android: the activity with its lifecycle and results, and the application
+// context. The document pickers (create/open document) take the file name the host queued (Phone.NextAnswer)
+// in the device folder, print "[file] <name>" and answer through OnActivityResult on the UI thread.
 using System;
+using System.IO;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
+using Android.StandIn;
 using Android.Views;
 
 namespace Android.App
@@ -16,7 +20,7 @@ namespace Android.App
 
     public class Application : Context
     {
-        public static Context Context { get; internal set; } = new Application();
+        public static Context Context { get; } = new Application();
     }
 
     public class Activity : Context
@@ -27,7 +31,6 @@ namespace Android.App
 
         protected virtual void OnCreate(Bundle savedInstanceState)
         {
-            Application.Context = this;
         }
 
         protected virtual void OnResume() { }
@@ -42,6 +45,54 @@ namespace Android.App
 
         public void StartActivityForResult(Intent intent, int requestCode)
         {
+            var target = intent.Action == Intent.ActionChooser ? intent.GetIntentExtra(Intent.ExtraIntent) : intent;
+            if (target.Action != Intent.ActionCreateDocument && target.Action != Intent.ActionOpenDocument)
+                return;
+            var name = Phone.NextAnswer();
+            if (name == null)
+            {
+                UiThread.Post(() => OnActivityResult(requestCode, Result.Canceled, null));
+                return;
+            }
+            var path = Path.Combine(Phone.Folder, name);
+            if (target.Action == Intent.ActionCreateDocument && !File.Exists(path))
+                File.WriteAllBytes(path, new byte[0]);
+            Phone.Print($"[file] {name}");
+            var data = new Intent { Data = Net.Uri.Parse(new Uri(path).AbsoluteUri) };
+            UiThread.Post(() => OnActivityResult(requestCode, Result.Ok, data));
         }
+
+        internal void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
+
+        internal void PerformResume() => OnResume();
+
+        internal void PerformPause() => OnPause();
+
+        internal void PerformNewIntent(Intent intent) => OnNewIntent(intent);
+    }
+}
+
+namespace Android.StandIn
+{
+    using Activity = Android.App.Activity;
+
+    public static class ActivityManager
+    {
+        public static T Start<T>(Intent intent) where T : Activity, new()
+        {
+            return UiThread.Invoke(() =>
+            {
+                var activity = new T { Intent = intent };
+                activity.PerformCreate(null);
+                activity.PerformResume();
+                return activity;
+            });
+        }
+
+        public static void Pause(Activity activity) => UiThread.Invoke(activity.PerformPause);
+
+        public static void Resume(Activity activity) => UiThread.Invoke(activity.PerformResume);
+
+        public static void NewIntent(Activity activity, Intent intent) => UiThread.Invoke(() => activity.PerformNewIntent(intent));
     }
 }

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MorseCode.Views.Learning
 {
-	[XamlFilePath("Views\\Learning\\DesignCustomLevel.xaml")]
 	public partial class DesignCustomLevel : ContentPage, INotifyPropertyChanged
 	{
 		public DesignCustomLevelViewModel ViewModel => this.BindingContext as DesignCustomLevelViewModel;

@@ -3,6 +3,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 using MorseCode.ViewModels;
 using MorseCode.Services.Learning;
+using MorseCode.Resources;
 
 namespace MorseCode.Views.Learning
 {
@@ -10,6 +11,17 @@ namespace MorseCode.Views.Learning
 	public partial class StartLearning : ContentView
 	{
 		bool designCustomLevelIsOpening = false;
+
+		RadioButton RadioNormalMode;
+		RadioButton RadioSilentMode;
+		RadioButton RadioListeningMode;
+		RadioButton RadioMorseToText;
+		RadioButton RadioTextToMorse;
+		RadioButton RadioBothDirections;
+		RadioButton RadioWrittenAnswer;
+		RadioButton RadioMultipleChoicesAnswer;
+		RadioButton RadioSendAnswer;
+		Button designCustomLevelButton;
 
 		public LearningViewModel ViewModel => (BindingContext as LearningViewModel);
 
@@ -119,6 +131,111 @@ namespace MorseCode.Views.Learning
 			// Cleared once the push completes, not when the dialog closes, so the designer can be
 			// opened again after it is dismissed.
 			designCustomLevelIsOpening = false;
+		}
+
+		/// <summary>
+		/// Builds the layout in code; radio buttons sharing a GroupName exclude each other.
+		/// </summary>
+		void InitializeComponent()
+		{
+			var levelTitleLabel = new Label
+			{
+				FontAttributes = FontAttributes.Bold,
+				HorizontalOptions = LayoutOptions.CenterAndExpand,
+				VerticalOptions = LayoutOptions.Center
+			};
+			levelTitleLabel.SetBinding(Label.TextProperty, "Level.DisplayTitle", stringFormat: Strings.LevelNumber);
+
+			var decrementLevelButton = new Button { Text = "<" };
+			decrementLevelButton.SetBinding(Button.CommandProperty, nameof(LearningViewModel.DecrementLevelCommand));
+
+			var customLevelLabel = new Label { Text = Strings.CustomLevelShort, HorizontalOptions = LayoutOptions.Center };
+			customLevelLabel.SetBinding(VisualElement.IsVisibleProperty, nameof(LearningViewModel.IsCustomLevel));
+
+			var incrementLevelButton = new Button { Text = ">" };
+			incrementLevelButton.SetBinding(Button.CommandProperty, nameof(LearningViewModel.IncrementLevelCommand));
+
+			designCustomLevelButton = new Button { Text = Strings.DesignCustomLevel };
+			designCustomLevelButton.Clicked += DesignCustomLevel;
+
+			var customLevelHintLabel = new Label { Text = Strings.ChooseCharsForLearning };
+			customLevelHintLabel.SetBinding(VisualElement.IsVisibleProperty, nameof(LearningViewModel.IsCustomLevel));
+
+			var cancelCustomLevelButton = new Button { Text = Strings.CancelCustomLevel };
+			cancelCustomLevelButton.SetBinding(VisualElement.IsVisibleProperty, nameof(LearningViewModel.IsCustomLevel));
+			cancelCustomLevelButton.SetBinding(Button.CommandProperty, nameof(LearningViewModel.CancelCustomLevelCommand));
+
+			var newItemsView = new CollectionView { HeightRequest = 120 };
+			newItemsView.SetBinding(ItemsView.ItemsSourceProperty, "Level.ItemsNewInThisLevel");
+
+			var levelInformationLabel = new Label();
+			levelInformationLabel.SetBinding(Label.TextProperty, nameof(LearningViewModel.CurrentLevelInformation));
+
+			RadioNormalMode = new RadioButton { Content = Strings.LearningModeNormal, GroupName = "LearningMode" };
+			RadioSilentMode = new RadioButton { Content = Strings.LearningModeSilent, GroupName = "LearningMode" };
+			RadioListeningMode = new RadioButton { Content = Strings.LearningModeListeningExcercise, GroupName = "LearningMode" };
+
+			RadioMorseToText = new RadioButton { Content = Strings.DirectionMorseToText, GroupName = "LearningDirection" };
+			RadioTextToMorse = new RadioButton { Content = Strings.DirectionTextToMorse, GroupName = "LearningDirection" };
+			RadioBothDirections = new RadioButton { Content = Strings.BothDirections, GroupName = "LearningDirection" };
+
+			RadioWrittenAnswer = new RadioButton { Content = Strings.TypeAnswers, GroupName = "AnswerMode" };
+			RadioMultipleChoicesAnswer = new RadioButton { Content = Strings.SelectAnswer, GroupName = "AnswerMode" };
+			RadioSendAnswer = new RadioButton { Content = Strings.SingleButtonForSending, GroupName = "AnswerMode" };
+
+			foreach (var radio in new[] { RadioNormalMode, RadioSilentMode, RadioListeningMode })
+			{
+				radio.CheckedChanged += SelectedMorsePresentationTypeChanged;
+			}
+			foreach (var radio in new[] { RadioMorseToText, RadioTextToMorse, RadioBothDirections })
+			{
+				radio.CheckedChanged += SelectedDirectionChanged;
+			}
+			foreach (var radio in new[] { RadioWrittenAnswer, RadioMultipleChoicesAnswer, RadioSendAnswer })
+			{
+				radio.CheckedChanged += SelectedAnswersTypeChanged;
+			}
+
+			var startLearningButton = new Button { Text = Strings.StartLearning };
+			startLearningButton.SetBinding(Button.CommandProperty, nameof(LearningViewModel.StartLearningCommand));
+
+			Content = new ScrollView
+			{
+				Content = new StackLayout
+				{
+					Padding = new Thickness(10),
+					Children =
+					{
+						new StackLayout
+						{
+							Orientation = StackOrientation.Horizontal,
+							Children = { decrementLevelButton, levelTitleLabel, incrementLevelButton }
+						},
+						customLevelLabel,
+						designCustomLevelButton,
+						customLevelHintLabel,
+						cancelCustomLevelButton,
+						newItemsView,
+						levelInformationLabel,
+						new StackLayout
+						{
+							Orientation = StackOrientation.Horizontal,
+							Children = { RadioNormalMode, RadioSilentMode, RadioListeningMode }
+						},
+						new StackLayout
+						{
+							Orientation = StackOrientation.Horizontal,
+							Children = { RadioMorseToText, RadioTextToMorse, RadioBothDirections }
+						},
+						new StackLayout
+						{
+							Orientation = StackOrientation.Horizontal,
+							Children = { RadioWrittenAnswer, RadioMultipleChoicesAnswer, RadioSendAnswer }
+						},
+						startLearningButton
+					}
+				}
+			};
 		}
 	}
 }

@@ -4,17 +4,8 @@ using Xamarin.Essentials;
 
 using Xamarin.Forms;
 
-using MorseCode.Animations;
 using MorseCode.Models;
 using MorseCode.ViewModels;
-using MorseCode.Resx;
-using MorseCode.Controls;
-using MorseCode.Helpers;
-using MorseCode.Services.Translating;
-using MorseCode.AppSettings;
-using MorseCode.Sounds;
-
-using TranslationCommandsAsType = MorseCode.ViewModels.TranslationViewModel.TranslationCommandsAsType;
 
 namespace MorseCode.Views.Translating
 {

@@ -68,32 +68,44 @@ namespace MorseCode.Views.Translating
         {
             base.OnAppearing();
 
-            on_stop_translating_by_morse_sound.SoundFinished += on_stop_translating_by_morse_sound_SoundFinished;
-            on_stop_translating_by_morse_sound.VibrationFinished += on_stop_translating_by_morse_sound_SoundFinished;
-            on_stop_translating_by_morse_sound.FlashlightFinished += on_stop_translating_by_morse_sound_SoundFinished;
+            Logger.SetPage(nameof(TranslationPage));
 
-            TranslationSettings translationSettings;
-            // The setting is read again each time the page appears, so the Unfocused handler
-            // follows its current value.
-            translationSettings = await viewModel.SettingsProvider.GetTranslationSettingsAsync();
-
-            if (translationSettings.DetectMorseSignalWhenEditorLosesFocus)
-            {
-                textToTranslate.Unfocused += textToTranslate_Unfocused;
-            }
-
-            // Removing the handler before adding it keeps it from being attached twice when the
-            // page appears more than once.
-            Window.SizeChanged -= WindowSizeChanged;
-            Window.SizeChanged += WindowSizeChanged;
-
-            // Removed first for the same reason, so one theme change causes one color update.
-            NetSafeRequestedTheme.RequestedThemeChanged -= RequestedThemeChanged;
-            NetSafeRequestedTheme.RequestedThemeChanged += RequestedThemeChanged;
-
+            SizeChanged -= WindowSizeChanged;
+            SizeChanged += WindowSizeChanged;
+            Application.Current.RequestedThemeChanged -= RequestedThemeChanged;
+            Application.Current.RequestedThemeChanged += RequestedThemeChanged;
             UpdateHighlightTextColor();
 
+            var settingsRepository = new SettingsRepository();
+
+            var applicationSettings = new ApplicationSettings(settingsRepository);
+            viewModel.MorseCodeVersion = MorseCodeVersionHelper.GetMorseCodeVersionFromSettings(applicationSettings);
+            viewModel.QCodesVersion = MorseCodeVersionHelper.GetQCodesVersionFromSettings(applicationSettings);
+
+            // Separators and keyboards are set up only after this await, and since the handler is
+            // async void, the page can show and respond before that happens.
+            await viewModel.EnsureMorseCodesAreLoaded();
+            viewModel.UpdateSeparatorsSettings();
+            viewModel.QCodesTranslationEnabled = applicationSettings.TranslateQCodes;
+
+            // Both keyboards must get the same settings, because either one can be shown depending
+            // on the page size.
+            morseKeyboard.SwitchDothAndDashButtons = applicationSettings.SwitchDotAndDashButtonsPosition;
+            bigMorseKeyboard.SwitchDothAndDashButtons = applicationSettings.SwitchDotAndDashButtonsPosition;
+
             TryReceiveTextSharedForTranslation();
+
+            applicationSettings.CurrentApplicationSection = CurrentApplicationSection.Translate;
+            morseKeyboard.CharsSeparator = applicationSettings.LettersSeparator;
+            morseKeyboard.WordsSeparator = applicationSettings.WordsSeparator;
+
+            bigMorseKeyboard.CharsSeparator = applicationSettings.LettersSeparator;
+            bigMorseKeyboard.WordsSeparator = applicationSettings.WordsSeparator;
+
+            // Subscribed last so that view model changes made during setup do not reach the
+            // handler.
+            viewModel.PropertyChanged -= ViewModelPropertyChanged;
+            viewModel.PropertyChanged += ViewModelPropertyChanged;
 
             // The window may have been resized while the page was hidden, so the keyboard choice
             // is checked again here.
@@ -108,22 +120,35 @@ namespace MorseCode.Views.Translating
         {
             base.OnDisappearing();
 
-            on_stop_translating_by_morse_sound.SoundFinished -= on_stop_translating_by_morse_sound_SoundFinished;
-            on_stop_translating_by_morse_sound.VibrationFinished -= on_stop_translating_by_morse_sound_SoundFinished;
-            on_stop_translating_by_morse_sound.FlashlightFinished -= on_stop_translating_by_morse_sound_SoundFinished;
+            SizeChanged -= WindowSizeChanged;
+            Application.Current.RequestedThemeChanged -= RequestedThemeChanged;
+            viewModel.PropertyChanged -= ViewModelPropertyChanged;
 
-            TranslationSettings translationSettings;
-            translationSettings = await viewModel.SettingsProvider.GetTranslationSettingsAsync();
-            // Only detached when the setting is on at this point, to mirror the attach step in
-            // OnAppearing.
-            if (translationSettings.DetectMorseSignalWhenEditorLosesFocus)
+            // Pausing if the play was in progress.
+            if (viewModel != null && viewModel.CanPausePlaying)
             {
-                textToTranslate.Unfocused -= textToTranslate_Unfocused;
+                var pauseAfterRequestingPermission = false;
+
+                if (viewModel.LastPlayerOutput == TranslationViewModel.PlayerOutputType.Flashlight)
+                {
+                    // On Android we can't turn off the flashlight if a required permission is denied.
+                    // Therefore we need to check if the permisson was denied and if so, not to invoke the PausePlayingCommand.
+                    var status = await Permissions.CheckStatusAsync<Permissions.Flashlight>().ConfigureAwait(false);
+                    // Any status other than Granted skips the pause, so playback keeps running
+                    // after the page is disposed.
+                    if (status != PermissionStatus.Granted)
+                    {
+                        pauseAfterRequestingPermission = true;
+                    }
+                }
+
+                if (!pauseAfterRequestingPermission)
+                {
+                    // Because of ConfigureAwait(false) in the flashlight branch, this may run off
+                    // the UI thread.
+                    viewModel.PausePlayingCommand.Execute(null);
+                }
             }
-
-            Window.SizeChanged -= WindowSizeChanged;
-
-            NetSafeRequestedTheme.RequestedThemeChanged -= RequestedThemeChanged;
         }
 
         public void TryReceiveTextSharedForTranslation()
