@@ -45,7 +45,7 @@ namespace MorseCode.Services
         public MorseParser(string text)
         {
             // Replace all whitespace characters except new lines and unify the slashes
-            this.Text = text.UnifyWhiteSpacesExceptForNewLines().UnifySlashes();
+            this.Text = MorseCode.StringExtensions.UnifySlashes(text.UnifyWhiteSpacesExceptForNewLines());
         }
 
         /// <summary>

@@ -157,7 +157,7 @@ namespace MorseCode.Services
 
             if (separatorsContainSlashes)
             {
-                text = text.UnifySlashes();
+                text = MorseCode.StringExtensions.UnifySlashes(text);
             }
 
             InitListOfCodesForTranslation();
