@@ -479,8 +479,7 @@ namespace MorseCode.ViewModels
 					{
 						Text = question.QuestionType == QuestionType.TextToMorse
 							? PeriodsToDotsConverter.ConvertDotsAndDashesToScreenRepresentation(question.CorrectAnswerForDisplay)
-							: question.CorrectAnswerForDisplay,
-						FontAttributes = FontAttributes.Bold
+							: question.CorrectAnswerForDisplay
 					}
 				}
 			};

@@ -70,7 +70,7 @@ public class SingleSoundPlayerUsingMediaPlayer : ISingleVawPlayer
 		WavSoundFile vawSoundFile = new(sound);
 
 		await Task.Run(() =>
-			vawSoundFile.SaveAsFile(fullFileName, CancellationToken.None, overwrite: true)
+			vawSoundFile.SaveAsFile(fullFileName, CancellationToken.None)
 		).ConfigureAwait(false);
 
 		tempSoundFileName = fullFileName;

@@ -140,17 +140,17 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public abstract class EditorRendererBase<TControl> : ViewRenderer<Editor, TControl> where TControl : AView
+    public abstract class InputViewRenderer<TInputView, TControl> : ViewRenderer<TInputView, TControl> where TInputView : InputView where TControl : AView
     {
-        protected EditorRendererBase() { }
+        protected InputViewRenderer() { }
 
-        protected EditorRendererBase(Context context) : base(context) { }
+        protected InputViewRenderer(Context context) : base(context) { }
 
         protected abstract EditText EditText { get; }
 
         protected abstract TControl CreateNativeControl();
 
-        protected override void OnElementChanged(ElementChangedEventArgs<Editor> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<TInputView> e)
         {
             if (Control == null)
                 SetNativeControl(CreateNativeControl());
@@ -165,29 +165,18 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public abstract class EntryRendererBase<TControl> : ViewRenderer<Entry, TControl> where TControl : AView
+    public abstract class EditorRendererBase<TControl> : InputViewRenderer<Editor, TControl> where TControl : AView
+    {
+        protected EditorRendererBase() { }
+
+        protected EditorRendererBase(Context context) : base(context) { }
+    }
+
+    public abstract class EntryRendererBase<TControl> : InputViewRenderer<Entry, TControl> where TControl : AView
     {
         protected EntryRendererBase() { }
 
         protected EntryRendererBase(Context context) : base(context) { }
-
-        protected abstract EditText EditText { get; }
-
-        protected abstract TControl CreateNativeControl();
-
-        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
-        {
-            if (Control == null)
-                SetNativeControl(CreateNativeControl());
-            if (e.NewElement != null)
-                EditText.Text = e.NewElement.Text;
-        }
-
-        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName == InputView.TextProperty.PropertyName && EditText.Text != (Element.Text ?? ""))
-                EditText.Text = Element.Text;
-        }
     }
 
     public class FormsAppCompatEditText : AppCompatEditText

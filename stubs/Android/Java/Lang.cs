@@ -20,7 +20,6 @@ namespace Java.Lang
     public sealed class Boolean : Object
     {
         public static Boolean True { get; } = new Boolean(true);
-        public static Boolean False { get; } = new Boolean(false);
 
         public Boolean(bool value)
         {

@@ -1,0 +1,323 @@
+// Stand-in for the phone's screen and finger (not part of the app): starts MainActivity as Android would,
+// shows the current page as text and carries out touches. The host program and the tests drive the app
+// through it.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Android.Content;
+using Android.StandIn;
+using MorseCode.Droid;
+using MorseCode.Effects;
+using MorseCode.Views;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace AndroidHost
+{
+    public class HostEngine
+    {
+        private readonly HashSet<Element> rendered = new HashSet<Element>();
+
+        public MainActivity Activity { get; private set; }
+
+        public static HostEngine Start(string sharedText = null)
+        {
+            var intent = new Intent(Intent.ActionMain);
+            if (sharedText != null)
+            {
+                intent = new Intent(Intent.ActionSend);
+                intent.SetType("text/plain");
+                intent.PutExtra(Intent.ExtraText, sharedText);
+            }
+            var engine = new HostEngine { Activity = ActivityManager.Start<MainActivity>(intent) };
+            engine.Settle();
+            return engine;
+        }
+
+        public string Run(string line)
+        {
+            var parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0)
+                return "";
+            string arg1 = parts.Length > 1 ? parts[1] : null;
+            string rest = parts.Length > 1 ? line.Trim().Substring(parts[0].Length).Trim() : null;
+            string arg2 = parts.Length > 2 ? parts[2] : null;
+            switch (parts[0])
+            {
+                case "screen":
+                    return UiThread.Invoke(Screen);
+                case "go":
+                    UiThread.InvokeAsync(() => Shell.Current.GoToAsync(arg1)).GetAwaiter().GetResult();
+                    break;
+                case "back":
+                    UiThread.InvokeAsync(Back).GetAwaiter().GetResult();
+                    break;
+                case "type":
+                    UiThread.Invoke(() => ((InputView)Find(arg1)).Text = arg2 ?? "");
+                    break;
+                case "tap":
+                    UiThread.Invoke(() => Tap(rest));
+                    break;
+                case "hold":
+                    Hold(arg1, int.Parse(arg2));
+                    break;
+                case "longpress":
+                    UiThread.Invoke(() =>
+                    {
+                        var view = Find(arg1);
+                        LongPressedEffect.GetLongTapCommand(view)?.Execute(LongPressedEffect.GetLongTapCommandParameter(view));
+                    });
+                    break;
+                case "swipe":
+                    UiThread.Invoke(() =>
+                    {
+                        var list = (CollectionViewWithHorizontalSwipe)Find(arg1);
+                        if (arg2 == "left")
+                            list.OnSwipeLeft();
+                        else
+                            list.OnSwipeRight();
+                    });
+                    break;
+                case "pick":
+                    UiThread.Invoke(() => Pick(Find(arg1), int.Parse(arg2)));
+                    break;
+                case "answer":
+                    Phone.Answers.Enqueue(rest ?? "");
+                    return "";
+                case "wait":
+                    Thread.Sleep(int.Parse(arg1));
+                    break;
+                default:
+                    return $"unknown command: {parts[0]}";
+            }
+            Settle();
+            return "";
+        }
+
+        public Page CurrentPage
+        {
+            get
+            {
+                var shell = Shell.Current;
+                if (shell == null)
+                    return Application.Current.MainPage;
+                if (shell.Navigation.ModalStack.Count > 0)
+                    return shell.Navigation.ModalStack.Last();
+                var content = shell.CurrentItem?.CurrentItem?.CurrentItem;
+                if (content != null && shell.CurrentPage == null)
+                    ((IShellContentController)content).GetOrCreateContent();
+                return shell.CurrentPage;
+            }
+        }
+
+        public void Settle()
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                Thread.Sleep(30);
+                UiThread.Invoke(() => { });
+            }
+            UiThread.Invoke(() => Attach(CurrentPage));
+        }
+
+        private void Attach(Element element)
+        {
+            if (element is VisualElement visual && rendered.Add(element))
+                Platform.CreateRendererWithContext(visual, Activity);
+            foreach (var child in Children(element))
+                Attach(child);
+        }
+
+        private async Task Back()
+        {
+            var shell = Shell.Current;
+            if (shell.Navigation.ModalStack.Count > 0)
+            {
+                if (!shell.Navigation.ModalStack.Last().SendBackButtonPressed())
+                    await shell.Navigation.PopModalAsync();
+            }
+            else if (!shell.SendBackButtonPressed() && shell.Navigation.NavigationStack.Count > 1)
+            {
+                await shell.Navigation.PopAsync();
+            }
+        }
+
+        private void Tap(string nameOrText)
+        {
+            var element = Find(nameOrText);
+            switch (element)
+            {
+                case IButtonController button:
+                    button.SendClicked();
+                    break;
+                case RadioButton radio:
+                    radio.IsChecked = true;
+                    break;
+                case Switch toggle:
+                    toggle.IsToggled = !toggle.IsToggled;
+                    break;
+                case CheckBox checkBox:
+                    checkBox.IsChecked = !checkBox.IsChecked;
+                    break;
+                case ToolbarItem item:
+                    ((IMenuItemController)item).Activate();
+                    break;
+                case View view:
+                    foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
+                        typeof(TapGestureRecognizer).GetMethod("SendTapped", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                            .Invoke(tap, new object[] { view });
+                    break;
+            }
+        }
+
+        private void Hold(string name, int milliseconds)
+        {
+            var element = UiThread.Invoke(() => Find(name));
+            UiThread.Invoke(() => ((IButtonController)element).SendPressed());
+            Thread.Sleep(milliseconds);
+            UiThread.Invoke(() => ((IButtonController)element).SendReleased());
+        }
+
+        private static void Pick(Element element, int index)
+        {
+            switch (element)
+            {
+                case Picker picker:
+                    picker.SelectedIndex = index;
+                    break;
+                case CollectionView collection:
+                    collection.SelectedItem = Items(collection.ItemsSource, collection.IsGrouped).ElementAt(index);
+                    break;
+                case ListView list:
+                    var item = Items(list.ItemsSource, list.IsGroupingEnabled).ElementAt(index);
+                    list.SelectedItem = item;
+                    list.NotifyRowTapped(0, index, null);
+                    break;
+            }
+        }
+
+        private Element Find(string nameOrText)
+        {
+            var page = CurrentPage;
+            var all = new Element[] { page }.Concat(page.ToolbarItems).Concat(Descendants(page)).ToList();
+            return all.FirstOrDefault(e => e.StyleId == nameOrText)
+                ?? all.FirstOrDefault(e => (e is VisualElement v ? IsShown(v) : true) && Value(e) == nameOrText)
+                ?? throw new InvalidOperationException($"no element '{nameOrText}' on the screen");
+        }
+
+        private static bool IsShown(VisualElement element)
+        {
+            for (Element e = element; e != null; e = e.Parent)
+                if (e is VisualElement v && !v.IsVisible)
+                    return false;
+            return true;
+        }
+
+        private static IEnumerable<Element> Children(Element element)
+        {
+            return ((IElementController)element).LogicalChildren;
+        }
+
+        private static IEnumerable<Element> Descendants(Element element)
+        {
+            foreach (var child in Children(element))
+            {
+                yield return child;
+                foreach (var descendant in Descendants(child))
+                    yield return descendant;
+            }
+        }
+
+        private static IEnumerable<object> Items(IEnumerable source, bool grouped)
+        {
+            var items = source?.Cast<object>() ?? Enumerable.Empty<object>();
+            return grouped ? items.SelectMany(group => ((IEnumerable)group).Cast<object>()) : items;
+        }
+
+        private string Screen()
+        {
+            var page = CurrentPage;
+            var text = new StringBuilder();
+            text.AppendLine($"== {page.Title} ({page.GetType().Name})");
+            foreach (var item in page.ToolbarItems)
+                text.AppendLine($"[toolbar] {item.Text}");
+            Write(text, page, 0);
+            return text.ToString();
+        }
+
+        private void Write(StringBuilder text, Element element, int depth)
+        {
+            foreach (var child in Children(element))
+            {
+                if (child is VisualElement visual && !visual.IsVisible)
+                    continue;
+                var value = Value(child);
+                bool show = value != null || !string.IsNullOrEmpty(child.StyleId);
+                if (show)
+                    text.AppendLine($"{new string(' ', depth * 2)}{child.GetType().Name}{(string.IsNullOrEmpty(child.StyleId) ? "" : " #" + child.StyleId)}{(value == null ? "" : ": " + value)}");
+                if (child is ItemsView || child is ListView)
+                    WriteItems(text, child, depth + 1);
+                else
+                    Write(text, child, show ? depth + 1 : depth);
+            }
+        }
+
+        private void WriteItems(StringBuilder text, Element list, int depth)
+        {
+            var source = list is ItemsView itemsView ? itemsView.ItemsSource : ((ListView)list).ItemsSource;
+            var template = list is ItemsView view ? view.ItemTemplate : ((ListView)list).ItemTemplate;
+            bool grouped = list is GroupableItemsView g ? g.IsGrouped : list is ListView l && l.IsGroupingEnabled;
+            int index = 0;
+            foreach (var item in Items(source, grouped))
+            {
+                var content = template is DataTemplateSelector selector ? selector.SelectTemplate(item, list).CreateContent() : template?.CreateContent();
+                var row = content is ViewCell cell ? cell.View : content as View;
+                if (row == null)
+                {
+                    text.AppendLine($"{new string(' ', depth * 2)}[{index++}] {item}");
+                    continue;
+                }
+                row.BindingContext = item;
+                row.Parent = list;
+                var rowText = new StringBuilder();
+                Write(rowText, row, 0);
+                text.AppendLine($"{new string(' ', depth * 2)}[{index++}] {string.Join(" | ", rowText.ToString().Split('\n').Select(s => s.Trim()).Where(s => s.Length > 0))}");
+            }
+        }
+
+        private static string Value(Element element)
+        {
+            switch (element)
+            {
+                case Label label:
+                    return label.FormattedText?.ToString() ?? label.Text ?? "";
+                case Button button:
+                    return button.Text ?? "";
+                case InputView input:
+                    return input.Text ?? "";
+                case RadioButton radio:
+                    return $"{radio.Content} [{(radio.IsChecked ? "x" : " ")}]";
+                case Switch toggle:
+                    return toggle.IsToggled ? "on" : "off";
+                case CheckBox checkBox:
+                    return checkBox.IsChecked ? "checked" : "unchecked";
+                case Slider slider:
+                    return slider.Value.ToString();
+                case Stepper stepper:
+                    return stepper.Value.ToString();
+                case Picker picker:
+                    return picker.SelectedItem?.ToString() ?? "";
+                case ToolbarItem item:
+                    return item.Text;
+                case ImageButton imageButton:
+                    return (imageButton.Source as FileImageSource)?.File ?? "";
+                default:
+                    return null;
+            }
+        }
+    }
+}
