@@ -300,7 +300,7 @@ namespace AndroidHost
                 case InputView input:
                     return input.Text ?? "";
                 case RadioButton radio:
-                    return $"{radio.Content} [{(radio.IsChecked ? "x" : " ")}]";
+                    return $"{(radio.Content as string)} [{(radio.IsChecked ? "x" : " ")}]".Trim();
                 case Switch toggle:
                     return toggle.IsToggled ? "on" : "off";
                 case CheckBox checkBox:

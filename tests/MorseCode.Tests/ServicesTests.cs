@@ -18,7 +18,7 @@ namespace MorseCode.Tests
     {
         private static IApplicationSettings FreshSettings()
         {
-            Phone.Folder = Path.Combine(Path.GetTempPath(), "morse-test-" + Guid.NewGuid());
+            TestPhone.StartApp();
             return new ApplicationSettings(new SettingsRepository());
         }
 
@@ -40,6 +40,7 @@ namespace MorseCode.Tests
         [Fact]
         public void ArabicFlowsRightToLeft()
         {
+            TestPhone.StartApp();
             var selector = new LanguageSelectorService();
 
             selector.SwitchLanguage(new LanguageVersion { Code = "ar", RightToLeft = true });
@@ -96,6 +97,17 @@ namespace MorseCode.Tests
             Assert.InRange(stopwatch.Time.Value.TotalMilliseconds, 95, 145);
             stopwatch.Clear();
             Assert.Null(stopwatch.Time);
+        }
+
+        [Fact]
+        public void ConfirmationIsTheAnswerToTheAlertOfTheCurrentPage()
+        {
+            TestPhone.StartApp();
+            var dialog = new DefaultConfirmationDialog();
+
+            Phone.Answers.Enqueue("Yes");
+            Assert.True(UiThread.Invoke(() => dialog.DisplayDialogAsync("Title", "Text")).GetAwaiter().GetResult());
+            Assert.False(UiThread.Invoke(() => dialog.DisplayDialogAsync("Title", "Text")).GetAwaiter().GetResult());
         }
 
         [Fact]

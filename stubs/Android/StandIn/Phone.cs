@@ -25,6 +25,7 @@ namespace Android.StandIn
             {
                 folder = value;
                 Directory.CreateDirectory(folder);
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(folder, "files")).FullName);
             }
         }
 
