@@ -166,6 +166,10 @@ namespace AndroidHost
                 case ToolbarItem item:
                     ((IMenuItemController)item).Activate();
                     break;
+                case Span span:
+                    foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>())
+                        tap.Command?.Execute(tap.CommandParameter);
+                    break;
                 case View view:
                     foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
                         typeof(TapGestureRecognizer).GetMethod("SendTapped", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
@@ -202,10 +206,20 @@ namespace AndroidHost
 
         private Element Find(string nameOrText)
         {
+            var rowElement = System.Text.RegularExpressions.Regex.Match(nameOrText, @"^(\w+)\[(\d+)\]\.(.+)$");
+            if (rowElement.Success)
+            {
+                var list = Find(rowElement.Groups[1].Value);
+                var row = CreateRow(list, Items(ItemsSource(list), IsGrouped(list)).ElementAt(int.Parse(rowElement.Groups[2].Value)), ItemTemplate(list));
+                string part = rowElement.Groups[3].Value;
+                return new Element[] { row }.Concat(Descendants(row)).FirstOrDefault(e => IsShown((VisualElement)e) && (e.StyleId == part || Value(e) == part || e.GetType().Name == part))
+                    ?? throw new InvalidOperationException($"no element '{nameOrText}' on the screen");
+            }
             var page = CurrentPage;
             var all = new Element[] { page }.Concat(page.ToolbarItems).Concat(Descendants(page)).ToList();
+            all.AddRange(all.OfType<Label>().Where(IsShown).SelectMany(label => label.FormattedText?.Spans ?? Enumerable.Empty<Span>()).ToList());
             return all.FirstOrDefault(e => e.StyleId == nameOrText)
-                ?? all.FirstOrDefault(e => (e is VisualElement v ? IsShown(v) : true) && Value(e) == nameOrText)
+                ?? all.FirstOrDefault(e => (e is VisualElement v ? IsShown(v) : true) && (Value(e) == nameOrText || (e as RadioButton)?.Content as string == nameOrText))
                 ?? throw new InvalidOperationException($"no element '{nameOrText}' on the screen");
         }
 
@@ -244,7 +258,7 @@ namespace AndroidHost
             var text = new StringBuilder();
             text.AppendLine($"== {page.Title} ({page.GetType().Name})");
             foreach (var item in page.ToolbarItems)
-                text.AppendLine($"[toolbar] {item.Text}");
+                text.AppendLine($"[toolbar] {Value(item)}");
             Write(text, page, 0);
             return text.ToString();
         }
@@ -268,25 +282,46 @@ namespace AndroidHost
 
         private void WriteItems(StringBuilder text, Element list, int depth)
         {
-            var source = list is ItemsView itemsView ? itemsView.ItemsSource : ((ListView)list).ItemsSource;
-            var template = list is ItemsView view ? view.ItemTemplate : ((ListView)list).ItemTemplate;
-            bool grouped = list is GroupableItemsView g ? g.IsGrouped : list is ListView l && l.IsGroupingEnabled;
+            bool grouped = IsGrouped(list);
             int index = 0;
-            foreach (var item in Items(source, grouped))
+            foreach (var group in grouped ? Items(ItemsSource(list), false) : new object[] { ItemsSource(list) })
             {
-                var content = template is DataTemplateSelector selector ? selector.SelectTemplate(item, list).CreateContent() : template?.CreateContent();
-                var row = content is ViewCell cell ? cell.View : content as View;
-                if (row == null)
-                {
-                    text.AppendLine($"{new string(' ', depth * 2)}[{index++}] {item}");
-                    continue;
-                }
+                if (grouped)
+                    text.AppendLine($"{new string(' ', depth * 2)}[group] {RowText(CreateRow(list, group, (list as GroupableItemsView)?.GroupHeaderTemplate ?? ((ListView)list).GroupHeaderTemplate), group)}");
+                foreach (var item in Items((IEnumerable)group, false))
+                    text.AppendLine($"{new string(' ', depth * 2)}[{index++}] {RowText(CreateRow(list, item, ItemTemplate(list)), item)}");
+            }
+            if (index == 0 && list is ItemsView { EmptyView: string empty })
+                text.AppendLine($"{new string(' ', depth * 2)}{empty}");
+        }
+
+        private static IEnumerable ItemsSource(Element list) => list is ItemsView itemsView ? itemsView.ItemsSource : ((ListView)list).ItemsSource;
+
+        private static DataTemplate ItemTemplate(Element list) => list is ItemsView itemsView ? itemsView.ItemTemplate : ((ListView)list).ItemTemplate;
+
+        private static bool IsGrouped(Element list) => list is GroupableItemsView g ? g.IsGrouped : list is ListView l && l.IsGroupingEnabled;
+
+        private static View CreateRow(Element list, object item, DataTemplate template)
+        {
+            var content = template is DataTemplateSelector selector ? selector.SelectTemplate(item, list).CreateContent() : template?.CreateContent();
+            var row = content is ViewCell cell ? cell.View : content as View;
+            if (row != null)
+            {
                 row.BindingContext = item;
                 row.Parent = list;
-                var rowText = new StringBuilder();
-                Write(rowText, row, 0);
-                text.AppendLine($"{new string(' ', depth * 2)}[{index++}] {string.Join(" | ", rowText.ToString().Split('\n').Select(s => s.Trim()).Where(s => s.Length > 0))}");
             }
+            return row;
+        }
+
+        private string RowText(View row, object item)
+        {
+            if (row == null)
+                return item?.ToString();
+            var rowText = new StringBuilder();
+            if (Value(row) != null)
+                rowText.AppendLine($"{row.GetType().Name}: {Value(row)}");
+            Write(rowText, row, 0);
+            return string.Join(" | ", rowText.ToString().Split('\n').Select(s => s.Trim()).Where(s => s.Length > 0));
         }
 
         private static string Value(Element element)
@@ -296,7 +331,7 @@ namespace AndroidHost
                 case Label label:
                     return label.FormattedText?.ToString() ?? label.Text ?? "";
                 case Button button:
-                    return button.Text ?? "";
+                    return string.IsNullOrEmpty(button.Text) && button.ImageSource is FileImageSource icon ? icon.File : button.Text ?? "";
                 case InputView input:
                     return input.Text ?? "";
                 case RadioButton radio:
@@ -312,9 +347,11 @@ namespace AndroidHost
                 case Picker picker:
                     return picker.SelectedItem?.ToString() ?? "";
                 case ToolbarItem item:
-                    return item.Text;
+                    return item.Text ?? AutomationProperties.GetName(item);
                 case ImageButton imageButton:
                     return (imageButton.Source as FileImageSource)?.File ?? "";
+                case Span span:
+                    return span.Text;
                 default:
                     return null;
             }

@@ -8,6 +8,7 @@ using Xamarin.Forms.Xaml;
 
 namespace MorseCode.Views.Learning
 {
+	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DesignCustomLevel : ContentPage, INotifyPropertyChanged
 	{
 		public DesignCustomLevelViewModel ViewModel => this.BindingContext as DesignCustomLevelViewModel;
