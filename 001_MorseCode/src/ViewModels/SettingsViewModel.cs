@@ -697,6 +697,7 @@ namespace MorseCode.ViewModels
                     farnsworthSpeed = null;
 
                 SetFarnsworthSpeed(farnsworthSpeed);
+                UpdateStandardSpeedInSettings();
             }
         }
 

@@ -23,8 +23,8 @@ namespace Android.StandIn
             }
             set
             {
+                Directory.CreateDirectory(value);
                 folder = value;
-                Directory.CreateDirectory(folder);
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(folder, "files")).FullName);
             }
         }

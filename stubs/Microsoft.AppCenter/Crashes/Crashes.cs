@@ -17,7 +17,7 @@ namespace Microsoft.AppCenter.Crashes
             {
                 Reports.Add((exception, properties));
             }
-            Phone.Print("[crash report kept] " + exception.Message);
+            Phone.Print("[crash report kept] " + exception.Message + (AppCenter.IsNetworkRequestsAllowed ? "" : " (network requests not allowed)"));
         }
     }
 }
