@@ -305,6 +305,7 @@ namespace MorseCode.ViewModels
             SetProperty(
                 ref text,
                 newText,
+                nameof(Text),
                 onChanged: () =>
                 {
                     // The direction is detected before translating, so the new text is translated
