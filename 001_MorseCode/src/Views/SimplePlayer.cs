@@ -178,7 +178,6 @@ namespace MorseCode.Views
                 return;
             }
 
-            this.IsPlaying = true;
             var playbackStatus = PlayingResult.Completed;
             string playbackError = string.Empty;
             this.morsePlayerCts = new CancellationTokenSource();
@@ -186,6 +185,7 @@ namespace MorseCode.Views
             try
             {
                 this.EnsurePlayerIsCreated();
+                this.IsPlaying = true;
                 // Playback runs on a worker thread. The code after the await resumes on the
                 // caller's context, so the toast and state updates happen there.
                 await Task.Run(async () =>
