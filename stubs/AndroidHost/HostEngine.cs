@@ -171,6 +171,8 @@ namespace AndroidHost
                         tap.Command?.Execute(tap.CommandParameter);
                     break;
                 case View view:
+                    while (!view.GestureRecognizers.Any() && view.Parent is View parent)
+                        view = parent;
                     foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
                         typeof(TapGestureRecognizer).GetMethod("SendTapped", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
                             .Invoke(tap, new object[] { view });

@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Plugin.Calendar.Controls.Calendar (package not served here): a month of days with
-// arrows to the previous and next month; days with events are marked, and tapping a day selects it and
-// runs DayTappedCommand with its date.
+// arrows to the previous and next month; days with events are marked (a dot under the day), and tapping a
+// day selects it and runs DayTappedCommand with its date.
 using System;
 using System.Globalization;
 using System.Windows.Input;
@@ -99,6 +99,10 @@ namespace Xamarin.Plugin.Calendar.Controls
             {
                 var cell = offset + date.Day - 1;
                 grid.Children.Add(DayButton(date), cell % 7, 2 + cell / 7);
+                if (Events?.ContainsKey(date) == true)
+                {
+                    grid.Children.Add(new Label { Text = "•", TextColor = EventIndicatorColor, HorizontalTextAlignment = TextAlignment.Center, VerticalOptions = LayoutOptions.End, InputTransparent = true }, cell % 7, 2 + cell / 7);
+                }
             }
 
             Content = grid;

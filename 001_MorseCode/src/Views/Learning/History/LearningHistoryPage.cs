@@ -42,6 +42,14 @@ public partial class LearningHistoryPage : ContentPage
 		// and visibility in step from the start.
 		this.ViewModel.SelectedTab = LearningHistoryViewModel.LearningHistoryTabs.Sessions;
 		this.SetVisibilityForSelectedTab();
+		viewModel.PropertyChanged += async (sender, e) =>
+		{
+			if (e.PropertyName == nameof(LearningHistoryViewModel.SelectedTab))
+			{
+				this.SetVisibilityForSelectedTab();
+				await this.OnAppearingForSelectedTab().ConfigureAwait(false);
+			}
+		};
 	}
 
 	/// <inheritdoc />
@@ -79,9 +87,6 @@ public partial class LearningHistoryPage : ContentPage
 		// SelectedTab; showing the pane first also lets a lazy pane create its InnerView before it
 		// is refreshed.
 		this.ViewModel.SelectedTab = tab;
-		this.SetVisibilityForSelectedTab();
-
-		await this.OnAppearingForSelectedTab().ConfigureAwait(false);
 	}
 
 	private void SetVisibilityForSelectedTab()

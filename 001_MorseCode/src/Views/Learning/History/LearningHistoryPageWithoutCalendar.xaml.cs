@@ -22,7 +22,7 @@ namespace MorseCode.Views.Learning.History
         private void ClearAll()
         {
             // since we are creating the command manually in code, we need to manually define the binding...
-            SessionsListViewModel? dataContext = sessionsListPage?.BindingContext as SessionsListViewModel;
+            LearningHistoryViewModel? dataContext = sessionsListPage?.BindingContext as LearningHistoryViewModel;
             // Does nothing if the sessions tab has no SessionsListViewModel yet or its command
             // refuses to run.
             if (dataContext?.ClearAllCommand?.CanExecute(null) == true)

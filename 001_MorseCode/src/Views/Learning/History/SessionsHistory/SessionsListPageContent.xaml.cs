@@ -44,5 +44,17 @@ namespace MorseCode.Views.Learning.History.SessionsHistory
             var pageUrl = $"//learn/history/sessionDetail?id={selectedSessionResult.Id}";
             await Shell.Current.GoToAsync(pageUrl, animate: true).ConfigureAwait(false);
         }
+
+        private void SwipeLeft(object sender, EventArgs e)
+        {
+            if (!PlatformHelper.IsWindows)
+                ViewModel.SwitchToNextTab();
+        }
+
+        private void SwipeRight(object sender, EventArgs e)
+        {
+            if (!PlatformHelper.IsWindows)
+                ViewModel.SwitchToPreviousTab();
+        }
     }
 }
