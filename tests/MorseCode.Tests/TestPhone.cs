@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Android.StandIn;
 using AndroidHost;
@@ -13,6 +14,9 @@ namespace MorseCode.Tests
             while (Phone.Answers.TryDequeue(out _))
             {
             }
+            var english = new CultureInfo("en");
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = english;
+            UiThread.Invoke(() => CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = english);
         }
 
         public static HostEngine StartApp(string sharedText = null)

@@ -40,6 +40,7 @@ namespace Xamarin.Forms
             IsInitialized = true;
             Device.PlatformServices = new PhonePlatformServices();
             Device.Info = new PhoneDeviceInfo();
+            Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, PhoneSystemResources>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             SubscribeDialogs();
