@@ -190,19 +190,20 @@ namespace AndroidHost
 
         private static void Pick(Element element, int index)
         {
-            switch (element)
+            if (element is Picker picker)
             {
-                case Picker picker:
-                    picker.SelectedIndex = index;
-                    break;
-                case CollectionView collection:
-                    collection.SelectedItem = Items(collection.ItemsSource, collection.IsGrouped).ElementAt(index);
-                    break;
-                case ListView list:
-                    var item = Items(list.ItemsSource, list.IsGroupingEnabled).ElementAt(index);
-                    list.SelectedItem = item;
-                    list.NotifyRowTapped(0, index, null);
-                    break;
+                picker.SelectedIndex = index;
+                return;
+            }
+            var item = Items(ItemsSource(element), IsGrouped(element)).ElementAt(index);
+            if (element is CollectionView collection)
+            {
+                collection.SelectedItem = item;
+            }
+            else if (element is ListView list)
+            {
+                list.SelectedItem = item;
+                list.NotifyRowTapped(0, index, null);
             }
         }
 

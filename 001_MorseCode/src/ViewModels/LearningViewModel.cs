@@ -108,7 +108,6 @@ namespace MorseCode.ViewModels
 					}
 
 					OnPropertyChanged(string.Empty);
-					OnPropertyChanged(nameof(ShowNextLevelButton));
 				}
 			}
 		}
