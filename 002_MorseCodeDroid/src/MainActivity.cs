@@ -27,18 +27,10 @@ namespace MorseCode.Droid
             LoadApplication(new App());
         }
 
-        protected override void OnNewIntent(Intent intent)
-        {
-            base.OnNewIntent(intent);
-            TakeTextFromAnotherApp(intent);
-        }
-
         private static void TakeTextFromAnotherApp(Intent intent)
         {
             if (intent?.Action == Intent.ActionSend && intent.Type == TextMimeType)
                 TextForTranslationFromAnotherApp.Text = intent.GetStringExtra(Intent.ExtraText);
-            else if (intent?.Action == Intent.ActionProcessText)
-                TextForTranslationFromAnotherApp.Text = intent.GetStringExtra(Intent.ExtraProcessText);
         }
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)

@@ -93,6 +93,20 @@ namespace MorseCode.Tests
             var sizes = lines.FindAll(l => l.StartsWith("[sound]")).ConvertAll(l => long.Parse(l.Substring(8)));
             Assert.Equal(2, sizes.Count);
             Assert.True(sizes[1] > 5 * sizes[0]);
+
+            host.Run("go //settings");
+            host.Run("pick morseCodeVersionPicker 8");
+            foreach (var separators in new[] { "SpacesSeparatorsRadio", "SlashesSeparatorsRadio" })
+            {
+                host.Run("go //settings");
+                host.Run("tap " + separators);
+                Open(host, "//morseCodesList", "ガ");
+                host.Run("type searchBar ガ");
+                host.Run("tap CodesList[1].MultiplatformIconButton");
+                host.Run("wait 1500");
+            }
+            sizes = lines.FindAll(l => l.StartsWith("[sound]")).ConvertAll(l => long.Parse(l.Substring(8)));
+            Assert.Equal(sizes[2], sizes[3]);
         }
 
         [Fact]

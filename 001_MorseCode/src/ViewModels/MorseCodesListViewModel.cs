@@ -340,7 +340,7 @@ namespace MorseCode.ViewModels
 
 				await Task.Run(async () =>
 				{
-					playbackStatus = await morsePlayer.PlayAsync(codeToBePlayed, startingPosition: 0, morsePlayerCts.Token, progress: null, NameForDebugging);
+					playbackStatus = await morsePlayer.PlayAsync(codeToBePlayed.Replace(CharacterSeparator, "/"), startingPosition: 0, morsePlayerCts.Token, progress: null, NameForDebugging);
 					playbackError = morsePlayer?.ErrorMessage;
 				});
 

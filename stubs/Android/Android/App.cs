@@ -37,8 +37,6 @@ namespace Android.App
 
         protected virtual void OnPause() { }
 
-        protected virtual void OnNewIntent(Intent intent) { }
-
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
@@ -67,8 +65,6 @@ namespace Android.App
         internal void PerformResume() => OnResume();
 
         internal void PerformPause() => OnPause();
-
-        internal void PerformNewIntent(Intent intent) => OnNewIntent(intent);
     }
 }
 
@@ -92,7 +88,5 @@ namespace Android.StandIn
         public static void Pause(Activity activity) => UiThread.Invoke(activity.PerformPause);
 
         public static void Resume(Activity activity) => UiThread.Invoke(activity.PerformResume);
-
-        public static void NewIntent(Activity activity, Intent intent) => UiThread.Invoke(() => activity.PerformNewIntent(intent));
     }
 }

@@ -50,13 +50,11 @@ namespace Android.Content
     {
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionSend = "android.intent.action.SEND";
-        public const string ActionProcessText = "android.intent.action.PROCESS_TEXT";
         public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
         public const string ActionCreateDocument = "android.intent.action.CREATE_DOCUMENT";
         public const string ActionChooser = "android.intent.action.CHOOSER";
         public const string CategoryOpenable = "android.intent.category.OPENABLE";
         public const string ExtraText = "android.intent.extra.TEXT";
-        public const string ExtraProcessText = "android.intent.extra.PROCESS_TEXT";
         public const string ExtraTitle = "android.intent.extra.TITLE";
         public const string ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE";
         public const string ExtraMimeTypes = "android.intent.extra.MIME_TYPES";
@@ -77,19 +75,13 @@ namespace Android.Content
 
         public Net.Uri Data { get; set; }
 
-        public List<string> Categories { get; } = new List<string>();
-
         public Intent SetType(string type)
         {
             Type = type;
             return this;
         }
 
-        public Intent AddCategory(string category)
-        {
-            Categories.Add(category);
-            return this;
-        }
+        public Intent AddCategory(string category) => this;
 
         public Intent PutExtra(string name, bool value) => Put(name, value);
 

@@ -367,7 +367,6 @@ namespace Android.Media
     public class MediaFormat : Java.Lang.Object
     {
         public const string KeyBitRate = "bitrate";
-        public const string KeyMaxInputSize = "max-input-size";
 
         internal Dictionary<string, int> Integers { get; } = new Dictionary<string, int>();
 
@@ -396,7 +395,7 @@ namespace Android.Media
         public void Configure(MediaFormat format, Views.Surface surface, MediaCrypto crypto, MediaCodecConfigFlags flags)
         {
             OutputFormat = format;
-            int size = format.Integers.TryGetValue(MediaFormat.KeyMaxInputSize, out var max) ? max : 16384;
+            int size = format.Integers.TryGetValue("max-input-size", out var max) ? max : 16384;
             buffers = new[] { new ByteBuffer(size), new ByteBuffer(size) };
         }
 
