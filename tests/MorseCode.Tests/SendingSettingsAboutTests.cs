@@ -119,7 +119,7 @@ namespace MorseCode.Tests
             var shell = Shell.Current;
             host.Run("pick languagePicker 1");
             Assert.NotSame(shell, Shell.Current);
-            Assert.Contains("15 WPM = 1,25 letters per second", host.Run("screen"));
+            Assert.Contains("15 WPM = 1,25 Buchstaben pro Sekunde", host.Run("screen"));
 
             host.Run("pick languagePicker 17");
             Assert.Equal(FlowDirection.RightToLeft, host.CurrentPage.FlowDirection);
@@ -127,6 +127,7 @@ namespace MorseCode.Tests
 
             host.Run("pick languagePicker 2");
             Assert.Equal(FlowDirection.LeftToRight, host.CurrentPage.FlowDirection);
+            Assert.Contains("Label: Transmission speed\n", host.Run("screen"));
         }
 
         [Fact]
