@@ -1,5 +1,6 @@
 // Stand-in for the phone's screen and finger (not part of the app): starts MainActivity as Android would,
-// shows the current page as text and carries out touches. The host program and the tests drive the app
+// lays the current page out to the screen, shows it as text and carries out touches, on the native views of
+// the elements where the app's Android code listens to them. The host program and the tests drive the app
 // through it.
 using System;
 using System.Collections;
@@ -10,17 +11,17 @@ using System.Threading;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.StandIn;
+using Android.Views;
 using MorseCode.Droid;
-using MorseCode.Effects;
-using MorseCode.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using View = Xamarin.Forms.View;
 
 namespace AndroidHost
 {
     public class HostEngine
     {
-        private readonly HashSet<Element> rendered = new HashSet<Element>();
+        private readonly Dictionary<Element, IVisualElementRenderer> renderers = new Dictionary<Element, IVisualElementRenderer>();
 
         public MainActivity Activity { get; private set; }
 
@@ -66,20 +67,15 @@ namespace AndroidHost
                     Hold(arg1, int.Parse(arg2));
                     break;
                 case "longpress":
-                    UiThread.Invoke(() =>
-                    {
-                        var view = Find(arg1);
-                        LongPressedEffect.GetLongTapCommand(view)?.Execute(LongPressedEffect.GetLongTapCommandParameter(view));
-                    });
+                    UiThread.Invoke(() => NativeClick(Find(arg1), longClick: true));
                     break;
                 case "swipe":
                     UiThread.Invoke(() =>
                     {
-                        var list = (CollectionViewWithHorizontalSwipe)Find(arg1);
-                        if (arg2 == "left")
-                            list.OnSwipeLeft();
-                        else
-                            list.OnSwipeRight();
+                        var list = renderers[Find(arg1)].View;
+                        float from = arg2 == "left" ? 900 : 180;
+                        list.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, from, 1000, 0));
+                        list.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, 1080 - from, 1000, 150));
                     });
                     break;
                 case "pick":
@@ -121,15 +117,37 @@ namespace AndroidHost
                 Thread.Sleep(30);
                 UiThread.Invoke(() => { });
             }
-            UiThread.Invoke(() => Attach(CurrentPage));
+            UiThread.Invoke(() =>
+            {
+                var size = Device.Info.ScaledScreenSize;
+                foreach (var page in new[] { Application.Current.MainPage, CurrentPage }.Distinct())
+                    page.Layout(new Rectangle(0, 0, size.Width, size.Height));
+                Attach(CurrentPage);
+            });
         }
 
         private void Attach(Element element)
         {
-            if (element is VisualElement visual && rendered.Add(element))
-                Platform.CreateRendererWithContext(visual, Activity);
+            if (element is VisualElement visual && !renderers.ContainsKey(element))
+                renderers[element] = Platform.CreateRendererWithContext(visual, Activity);
             foreach (var child in Children(element))
                 Attach(child);
+        }
+
+        private void NativeClick(Element element, bool longClick)
+        {
+            bool inListRow = !renderers.ContainsKey(element);
+            Attach(element);
+            var view = renderers[element]?.View ?? throw new InvalidOperationException("the element has no native view");
+            if (longClick)
+                view.PerformLongClick();
+            else
+                view.PerformClick();
+            if (inListRow)
+            {
+                renderers[element].SetElement(null);
+                renderers.Remove(element);
+            }
         }
 
         private async Task Back()
@@ -149,6 +167,11 @@ namespace AndroidHost
         private void Tap(string nameOrText)
         {
             var element = Find(nameOrText);
+            if (element.Effects.Any())
+            {
+                NativeClick(element, longClick: false);
+                return;
+            }
             switch (element)
             {
                 case IButtonController button:
@@ -221,9 +244,17 @@ namespace AndroidHost
             var page = CurrentPage;
             var all = new Element[] { page }.Concat(page.ToolbarItems).Concat(Descendants(page)).ToList();
             all.AddRange(all.OfType<Label>().Where(IsShown).SelectMany(label => label.FormattedText?.Spans ?? Enumerable.Empty<Span>()).ToList());
+            var nth = System.Text.RegularExpressions.Regex.Match(nameOrText, @"^(.+)\[(\d+)\]$");
             return all.FirstOrDefault(e => e.StyleId == nameOrText)
-                ?? all.FirstOrDefault(e => (e is VisualElement v ? IsShown(v) : true) && (Value(e) == nameOrText || (e as RadioButton)?.Content as string == nameOrText))
+                ?? all.FirstOrDefault(e => IsShownAs(e, nameOrText))
+                ?? (nth.Success ? all.Where(e => IsShownAs(e, nth.Groups[1].Value)).ElementAtOrDefault(int.Parse(nth.Groups[2].Value)) : null)
                 ?? throw new InvalidOperationException($"no element '{nameOrText}' on the screen");
+        }
+
+        private static bool IsShownAs(Element element, string nameOrText)
+        {
+            return (element is VisualElement v ? IsShown(v) : true)
+                && (element.StyleId == nameOrText || Value(element) == nameOrText || (element as RadioButton)?.Content as string == nameOrText);
         }
 
         private static bool IsShown(VisualElement element)
@@ -269,22 +300,27 @@ namespace AndroidHost
         private void Write(StringBuilder text, Element element, int depth)
         {
             foreach (var child in Children(element))
-            {
-                if (child is VisualElement visual && !visual.IsVisible)
-                    continue;
-                var value = Value(child);
-                bool show = value != null || !string.IsNullOrEmpty(child.StyleId);
-                if (show)
-                    text.AppendLine($"{new string(' ', depth * 2)}{child.GetType().Name}{(string.IsNullOrEmpty(child.StyleId) ? "" : " #" + child.StyleId)}{(value == null ? "" : ": " + value)}");
-                if (child is ItemsView || child is ListView)
-                    WriteItems(text, child, depth + 1);
-                else
-                    Write(text, child, show ? depth + 1 : depth);
-            }
+                WriteElement(text, child, depth);
+        }
+
+        private void WriteElement(StringBuilder text, Element element, int depth)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return;
+            var value = Value(element);
+            bool show = value != null || !string.IsNullOrEmpty(element.StyleId);
+            if (show)
+                text.AppendLine($"{new string(' ', depth * 2)}{element.GetType().Name}{(string.IsNullOrEmpty(element.StyleId) ? "" : " #" + element.StyleId)}{(value == null ? "" : ": " + value)}");
+            if (element is ItemsView || element is ListView)
+                WriteItems(text, element, depth + 1);
+            else
+                Write(text, element, show ? depth + 1 : depth);
         }
 
         private void WriteItems(StringBuilder text, Element list, int depth)
         {
+            if ((list as StructuredItemsView)?.Header is View header)
+                WriteElement(text, header, depth);
             bool grouped = IsGrouped(list);
             int index = 0;
             foreach (var group in grouped ? Items(ItemsSource(list), false) : new object[] { ItemsSource(list) })
@@ -296,6 +332,8 @@ namespace AndroidHost
             }
             if (index == 0 && list is ItemsView { EmptyView: string empty })
                 text.AppendLine($"{new string(' ', depth * 2)}{empty}");
+            if ((list as StructuredItemsView)?.Footer is View footer)
+                WriteElement(text, footer, depth);
         }
 
         private static IEnumerable ItemsSource(Element list) => list is ItemsView itemsView ? itemsView.ItemsSource : ((ListView)list).ItemsSource;

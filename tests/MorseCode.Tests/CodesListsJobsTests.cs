@@ -82,8 +82,9 @@ namespace MorseCode.Tests
             var host = StartApp();
             var lines = Capture();
             Open(host, "//morseCodesList");
-            host.Run("tap CodesList[4].MultiplatformIconButton");
+            host.Run("tap CodesList[4].ExtendedLabel");
             host.Run("wait 500");
+            Assert.True(new FileInfo(Path.Combine(Phone.Folder, "speaker.wav")).Length > 1000);
             host.Run("type searchBar sos");
             host.Run("tap CodesList[0].MultiplatformIconButton");
             Assert.Contains("baseline_stop_24 | ExtendedLabel: ···−−−···", host.Run("screen"));
@@ -181,7 +182,7 @@ namespace MorseCode.Tests
             var lines = Capture();
             Open(host, "//qCodesList");
             host.Run("type searchBar qth");
-            host.Run("tap CodesList[0].MultiplatformIconButton");
+            host.Run("tap CodesList[0].QTH");
             Assert.Contains("baseline_stop_24 | Label: QTH", host.Run("screen"));
             host.Run("tap CodesList[0].baseline_stop_24");
             Assert.Contains("baseline_volume_up_grey_24 | Label: QTH", host.Run("screen"));

@@ -70,7 +70,7 @@ namespace MorseCode.Tests
         public void HistoryOpensFromLearnAndItsTabsSwitchByTapAndSwipeToTheCalendarDays()
         {
             var (host, answers) = StartWithTwoSessionsLearned();
-            Assert.Equal(answers, Rows(Screen(host, @"== Learning history \(LearningHistoryPage\).*\[1\] Frame")));
+            Assert.Equal(answers, Rows(Screen(host, $@"== Learning history \(LearningHistoryPage\).*Label: Sessions\|Label: 2\|Label: Answered questions\|Label: {answers.Sum()}\|.*\[1\] Frame")));
 
             host.Run("swipe sessionsCollectionView right");
             var screen = Screen(host, $@"#calendarPane.*{Regex.Escape(DateTime.Today.ToShortDateString())}\|Label: Answers\|Label: {answers.Sum()}\|");
@@ -80,7 +80,7 @@ namespace MorseCode.Tests
             Screen(host, $@"{Regex.Escape(otherDay.ToShortDateString())}\|Label: Answers\|Label: 0\|");
 
             host.Run("tap Characters");
-            Screen(host, @"#charactersListPane.*\[0\] Frame #characterFrame \| Label: [ET] .*\[1\] Frame #characterFrame \| Label: [ET] ");
+            Screen(host, @"#charactersListPane.*Label: Learned characters\|Label: 2\|.*\[0\] Frame #characterFrame \| Label: [ET] .*\[1\] Frame #characterFrame \| Label: [ET] ");
             host.Run("swipe charactersCollectionView right");
             Screen(host, "#sessionsListPane");
         }

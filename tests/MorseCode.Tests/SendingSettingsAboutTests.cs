@@ -58,7 +58,7 @@ namespace MorseCode.Tests
             host.Run("tap RadioOutputVibrations");
             host.Run("hold sendButton 200");
 
-            Assert.Equal(new[] { "[torch] on", "[torch] off", "[vibrate] 5000 ms", "[vibrate] cancel" }, lines.Distinct());
+            Assert.Equal(new[] { "[permission] Flashlight", "[torch] on", "[torch] off", "[vibrate] 5000 ms", "[vibrate] cancel" }, lines.Distinct());
             host = Restart();
             host.Run("go //manualSending");
             Assert.Contains("RadioOutputVibrations: [x]", host.Run("screen"));

@@ -127,7 +127,19 @@ namespace MorseCode.Tests
             host.Run("wait 1000");
             host.Run("tap playByVibrationButton");
             host.Run("wait 1000");
-            Assert.Equal(new[] { "[torch] on", "[torch] off", "[torch] on", "[torch] off", "[vibrate] 5000 ms", "[vibrate] cancel", "[vibrate] 5000 ms", "[vibrate] cancel", "[vibrate] cancel" }, lines);
+            Assert.Equal(new[] { "[permission] Flashlight", "[torch] on", "[torch] off", "[torch] on", "[torch] off", "[vibrate] 5000 ms", "[vibrate] cancel", "[vibrate] 5000 ms", "[vibrate] cancel", "[vibrate] cancel" }, lines);
+        }
+
+        [Fact]
+        public void RefusedFlashlightPermissionIsTold()
+        {
+            var host = TestPhone.StartApp();
+            var lines = Capture();
+            host.Run("type textToTranslate E");
+            host.Run("answer Deny");
+            host.Run("tap playByFlashlightButton");
+            host.Run("wait 500");
+            Assert.Equal(new[] { "[permission] Flashlight", "[toast] An error occurred while playing: Permission to use the camera is required to turn the flashlight on and off." }, lines);
         }
 
         [Fact]

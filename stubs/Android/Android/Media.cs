@@ -1,7 +1,8 @@
 // Stand-in for Android.Media of Mono.Android. The speaker is the file speaker.wav in the device folder
 // (16-bit mono PCM, header kept up to date): an AudioTrack adds what it plays there in real time, tracks that
-// play together are summed. MediaPlayer plays a WAV file by taking its duration ("[sound] <file>"); the AAC
-// encoder and the MP4 muxer pass the samples through to the output file.
+// play together are summed. MediaPlayer plays a 16-bit WAV file ("[sound] <file>"): it adds the file's samples
+// (its first channel) to the speaker and takes the file's duration. The AAC encoder and the MP4 muxer pass the
+// samples through to the output file.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -324,11 +325,14 @@ namespace Android.Media
 
         public void Start()
         {
-            byte[] header = new byte[44];
-            using (var file = File.OpenRead(path))
-                file.Read(header, 0, header.Length);
-            long dataSize = new FileInfo(path).Length - header.Length;
-            var duration = TimeSpan.FromSeconds((double)dataSize / BitConverter.ToInt32(header, 28));
+            byte[] wav = File.ReadAllBytes(path);
+            int channels = BitConverter.ToInt16(wav, 22);
+            var samples = new float[(wav.Length - 44) / 2 / channels];
+            for (int i = 0; i < samples.Length; i++)
+                samples[i] = BitConverter.ToInt16(wav, 44 + 2 * channels * i) / 32768f;
+            long speakerPosition = Speaker.End;
+            Speaker.Play(ref speakerPosition, samples, samples.Length, BitConverter.ToInt32(wav, 24));
+            var duration = TimeSpan.FromSeconds((double)(wav.Length - 44) / BitConverter.ToInt32(wav, 28));
             Phone.Print($"[sound] {Path.GetFileName(path)}");
             var cancellation = playing = new CancellationTokenSource();
             Task.Delay(duration, cancellation.Token).ContinueWith(t =>

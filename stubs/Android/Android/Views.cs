@@ -1,5 +1,6 @@
 // Stand-in for Android.Views, Android.Views.InputMethods and Android.Widget of Mono.Android: a plain view tree
-// with click events, text fields with a selection, and toasts printed as "[toast] text".
+// with click and long-click events, touches and a gesture detector that reports a fling from a down/up pair,
+// text fields with a selection, and toasts printed as "[toast] text".
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -11,6 +12,8 @@ namespace Android.Views
     public enum LayoutDirection { Ltr = 0, Rtl = 1 }
 
     public enum PointerIconType { Hand = 1002 }
+
+    public enum MotionEventActions { Down = 0, Up = 1 }
 
     public class View : Java.Lang.Object
     {
@@ -40,6 +43,19 @@ namespace Android.Views
         public PointerIcon PointerIcon { get; set; }
 
         public bool RequestFocus() => IsFocused = true;
+
+        public bool PerformClick()
+        {
+            Click?.Invoke(this, EventArgs.Empty);
+            return Click != null;
+        }
+
+        public bool PerformLongClick()
+        {
+            var args = new LongClickEventArgs(true);
+            LongClick?.Invoke(this, args);
+            return LongClick != null && args.Handled;
+        }
 
         public View FindViewById(int id) => null;
 
@@ -96,11 +112,17 @@ namespace Android.Views
 
     public class MotionEvent : Java.Lang.Object
     {
-        public MotionEvent(float x, float y)
+        public MotionEvent(MotionEventActions action, float x, float y, long eventTime)
         {
+            Action = action;
             X = x;
             Y = y;
+            EventTime = eventTime;
         }
+
+        public MotionEventActions Action { get; }
+
+        public long EventTime { get; }
 
         private float X { get; }
         private float Y { get; }
@@ -112,14 +134,34 @@ namespace Android.Views
 
     public class GestureDetector : Java.Lang.Object
     {
+        private const float MinimumFlingVelocity = 50;
+
         private readonly IOnGestureListener listener;
+        private MotionEvent down;
 
         public GestureDetector(Context context, IOnGestureListener listener)
         {
             this.listener = listener;
         }
 
-        public bool OnTouchEvent(MotionEvent e) => listener.OnDown(e);
+        public bool OnTouchEvent(MotionEvent e)
+        {
+            if (e.Action == MotionEventActions.Down)
+            {
+                down = e;
+                return listener.OnDown(e);
+            }
+            var start = down;
+            down = null;
+            if (start == null || e.EventTime <= start.EventTime)
+                return false;
+            float seconds = (e.EventTime - start.EventTime) / 1000f;
+            float velocityX = (e.GetX() - start.GetX()) / seconds;
+            float velocityY = (e.GetY() - start.GetY()) / seconds;
+            if (Math.Abs(velocityX) < MinimumFlingVelocity && Math.Abs(velocityY) < MinimumFlingVelocity)
+                return false;
+            return listener.OnFling(start, e, velocityX, velocityY);
+        }
 
         public interface IOnGestureListener
         {

@@ -1,6 +1,8 @@
 // Stand-in for Xamarin.Forms.Platform.Android (Xamarin.Forms.Platform.Android.dll): the Forms activity that
 // loads the Application and enables its pages for dialogs as a page renderer would, and the renderer base
-// classes 002 derives from, each keeping a native control in step with its element.
+// classes 002 derives from, each keeping a native control in step with its element. A label's renderer
+// attaches the label's platform effects to its native view; a list's header and footer views get the list
+// as parent.
 using System;
 using System.ComponentModel;
 using Android.Content;
@@ -10,9 +12,12 @@ using AndroidX.AppCompat.App;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using Xamarin.Forms.Internals;
+using Xamarin.Forms.Platform.Android.FastRenderers;
 using AColor = Android.Graphics.Color;
 using AView = Android.Views.View;
 using AViewGroup = Android.Views.ViewGroup;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Label), typeof(LabelRenderer))]
 
 namespace Xamarin.Forms.Platform.Android
 {
@@ -68,6 +73,8 @@ namespace Xamarin.Forms.Platform.Android
     {
         VisualElement Element { get; }
 
+        AView View { get; }
+
         void SetElement(VisualElement element);
     }
 
@@ -106,6 +113,8 @@ namespace Xamarin.Forms.Platform.Android
         public TElement Element => element;
 
         VisualElement IVisualElementRenderer.Element => element;
+
+        public AView View => this;
 
         public void SetElement(VisualElement newElement)
         {
@@ -237,8 +246,18 @@ namespace Xamarin.Forms.Platform.Android
 
         public VisualElement Element => element;
 
+        public AView View => this;
+
         public void SetElement(VisualElement newElement)
         {
+            if (newElement is StructuredItemsView list)
+            {
+                foreach (var headerOrFooter in new[] { list.Header, list.Footer })
+                {
+                    if (headerOrFooter is View view && view.Parent != list)
+                        list.AddLogicalChild(view);
+                }
+            }
             RendererElement.Set((ItemsView)newElement, ref element, (sender, e) => { }, OnElementChanged);
         }
 
@@ -250,7 +269,7 @@ namespace Xamarin.Forms.Platform.Android
 
 namespace Xamarin.Forms.Platform.Android.FastRenderers
 {
-    public class LabelRenderer : TextView, IVisualElementRenderer
+    public class LabelRenderer : TextView, IVisualElementRenderer, IEffectControlProvider
     {
         public LabelRenderer() : this(Forms.Context) { }
 
@@ -262,13 +281,21 @@ namespace Xamarin.Forms.Platform.Android.FastRenderers
 
         VisualElement IVisualElementRenderer.Element => Element;
 
+        public AView View => this;
+
         public void SetElement(VisualElement newElement)
         {
             var old = Element;
+            if (old != null)
+                old.EffectControlProvider = null;
             Element = (Label)newElement;
             Text = Element?.Text;
             OnElementChanged(new ElementChangedEventArgs<Label>(old, Element));
+            if (Element != null)
+                Element.EffectControlProvider = this;
         }
+
+        void IEffectControlProvider.RegisterEffect(Effect effect) => (effect as PlatformEffect)?.SetControl(Control);
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<Label> e)
         {
