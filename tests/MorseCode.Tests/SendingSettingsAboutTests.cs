@@ -74,6 +74,7 @@ namespace MorseCode.Tests
             var holding = Task.Run(() => host.Run("hold sendButton 600"));
             Thread.Sleep(300);
             ActivityManager.Pause(host.Activity);
+            Thread.Sleep(150);
             Assert.Equal(new[] { "[torch] on", "[torch] off" }, lines.Where(line => line.StartsWith("[torch]")));
 
             holding.Wait();
