@@ -207,8 +207,6 @@ namespace Android.Content.PM
 {
     public enum Permission
     {
-        Denied = -1,
-        Granted = 0,
     }
 
     public class PackageManager : Java.Lang.Object

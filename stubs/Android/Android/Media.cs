@@ -26,18 +26,18 @@ namespace Android.Media
 
     public enum AudioUsageKind { Media = 1 }
 
-    public enum TrackStatus { Success = 0, Error = -1, ErrorInvalidOperation = -3 }
+    public enum TrackStatus { Success = 0 }
 
     public enum MuxerOutputType { Mpeg4 = 0 }
 
-    public enum MediaCodecConfigFlags { None = 0, Encode = 1 }
+    public enum MediaCodecConfigFlags { Encode = 1 }
 
     [Flags]
     public enum MediaCodecBufferFlags { None = 0, CodecConfig = 2, EndOfStream = 4 }
 
     public enum MediaCodecInfoState { TryAgainLater = -1, OutputFormatChanged = -2, OutputBuffersChanged = -3 }
 
-    public enum MediaError { Unknown = 1, ServerDied = 100 }
+    public enum MediaError { Unknown = 1 }
 
     internal static class Speaker
     {
@@ -124,19 +124,13 @@ namespace Android.Media
 
     public class AudioFormat : Java.Lang.Object
     {
-        internal Encoding Encoding { get; private set; }
-
         internal int SampleRate { get; private set; }
 
         public class Builder : Java.Lang.Object
         {
             private readonly AudioFormat format = new AudioFormat();
 
-            public Builder SetEncoding(Encoding encoding)
-            {
-                format.Encoding = encoding;
-                return this;
-            }
+            public Builder SetEncoding(Encoding encoding) => this;
 
             public Builder SetChannelMask(ChannelOut mask) => this;
 
@@ -414,7 +408,7 @@ namespace Android.Media
         public void QueueInputBuffer(int index, int offset, int size, long presentationTimeUs, MediaCodecBufferFlags flags)
         {
             busy[index] = true;
-            output.Enqueue((index, new BufferInfo { Offset = offset, Size = size, Flags = flags, PresentationTimeUs = presentationTimeUs }));
+            output.Enqueue((index, new BufferInfo { Offset = offset, Size = size, Flags = flags}));
         }
 
         public int DequeueOutputBuffer(BufferInfo info, long timeoutUs)
@@ -430,7 +424,6 @@ namespace Android.Media
             info.Offset = queued.Offset;
             info.Size = queued.Size;
             info.Flags = queued.Flags;
-            info.PresentationTimeUs = queued.PresentationTimeUs;
             return index;
         }
 
@@ -441,7 +434,6 @@ namespace Android.Media
             public int Offset { get; set; }
             public int Size { get; set; }
             public MediaCodecBufferFlags Flags { get; set; }
-            public long PresentationTimeUs { get; set; }
         }
     }
 

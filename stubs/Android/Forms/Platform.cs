@@ -23,9 +23,7 @@ namespace Xamarin.Forms.Platform.Android
 {
     public class FormsAppCompatActivity : AppCompatActivity
     {
-        public AColor StatusBarColor { get; private set; }
-
-        public void SetStatusBarColor(AColor color) => StatusBarColor = color;
+        public void SetStatusBarColor(AColor color) { }
 
         protected void LoadApplication(Application application)
         {
@@ -71,8 +69,6 @@ namespace Xamarin.Forms.Platform.Android
 
     public interface IVisualElementRenderer : IRegisterable
     {
-        VisualElement Element { get; }
-
         AView View { get; }
 
         void SetElement(VisualElement element);
@@ -111,8 +107,6 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         public TElement Element => element;
-
-        VisualElement IVisualElementRenderer.Element => element;
 
         public AView View => this;
 
@@ -278,8 +272,6 @@ namespace Xamarin.Forms.Platform.Android.FastRenderers
         protected TextView Control => this;
 
         protected Label Element { get; private set; }
-
-        VisualElement IVisualElementRenderer.Element => Element;
 
         public AView View => this;
 

@@ -148,8 +148,6 @@ namespace Java.Nio
             return this;
         }
 
-        internal int Position() => position;
-
         public ByteBuffer Put(byte[] src, int offset, int length)
         {
             Array.Copy(src, offset, bytes, position, length);

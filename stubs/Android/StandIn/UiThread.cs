@@ -19,8 +19,6 @@ namespace Android.StandIn
 
         public static bool IsCurrent => Thread.CurrentThread == thread;
 
-        public static event Action<Exception> Crashed;
-
         public static void Post(Action action) => queue.Add(action);
 
         public static Task InvokeAsync(Func<Task> work)
@@ -72,7 +70,6 @@ namespace Android.StandIn
                 catch (Exception e)
                 {
                     Console.Error.WriteLine($"[crash] {e}");
-                    Crashed?.Invoke(e);
                 }
             }
         }

@@ -16,11 +16,7 @@ namespace Xamarin.CommunityToolkit.Effects
 
         public static ICommand GetCommand(BindableObject bindable) => (ICommand)bindable.GetValue(CommandProperty);
 
-        public static void SetCommand(BindableObject bindable, ICommand value) => bindable.SetValue(CommandProperty, value);
-
         public static bool GetNativeAnimation(BindableObject bindable) => (bool)bindable.GetValue(NativeAnimationProperty);
-
-        public static void SetNativeAnimation(BindableObject bindable, bool value) => bindable.SetValue(NativeAnimationProperty, value);
 
         private static void OnCommandChanged(BindableObject bindable, object oldValue, object newValue)
         {
