@@ -73,9 +73,9 @@ namespace AndroidHost
                     UiThread.Invoke(() =>
                     {
                         var list = renderers[Find(arg1)].View;
-                        float from = arg2 == "left" ? 900 : 180;
+                        float width = (float)Device.Info.PixelScreenSize.Width, from = arg2 == "left" ? width * 5 / 6 : width / 6;
                         list.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, from, 1000, 0));
-                        list.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, 1080 - from, 1000, 150));
+                        list.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, width - from, 1000, 150));
                     });
                     break;
                 case "pick":
