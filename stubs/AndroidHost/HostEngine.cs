@@ -245,7 +245,7 @@ namespace AndroidHost
             var all = new Element[] { page }.Concat(page.ToolbarItems).Concat(Descendants(page)).ToList();
             all.AddRange(all.OfType<Label>().Where(IsShown).SelectMany(label => label.FormattedText?.Spans ?? Enumerable.Empty<Span>()).ToList());
             var nth = System.Text.RegularExpressions.Regex.Match(nameOrText, @"^(.+)\[(\d+)\]$");
-            return all.FirstOrDefault(e => e.StyleId == nameOrText)
+            return all.FirstOrDefault(e => e.StyleId == nameOrText && IsShownAs(e, nameOrText))
                 ?? all.FirstOrDefault(e => IsShownAs(e, nameOrText))
                 ?? (nth.Success ? all.Where(e => IsShownAs(e, nth.Groups[1].Value)).ElementAtOrDefault(int.Parse(nth.Groups[2].Value)) : null)
                 ?? throw new InvalidOperationException($"no element '{nameOrText}' on the screen");

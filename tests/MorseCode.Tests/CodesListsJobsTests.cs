@@ -67,7 +67,7 @@ namespace MorseCode.Tests
             Assert.Contains("[0] MultiplatformIconButton: baseline_volume_up_grey_24 | ExtendedLabel: ·−·−·− | Label: .", host.Run("screen"));
 
             host.Run("type searchBar ");
-            foreach (var key in new[] { "DashButton", "DotButton", "DotButton", "DotButton", "BackspaceButton" })
+            foreach (var key in new[] { "AddDashButton", "AddDotButton", "AddDotButton", "AddDotButton", "BackspaceButton" })
                 host.Run("tap " + key);
             Assert.Contains("ExtendedSearchBar #searchBar: -..\n", host.Run("screen"));
             Assert.Contains("[0] MultiplatformIconButton: baseline_volume_up_grey_24 | ExtendedLabel: −·· | Label: D", host.Run("screen"));

@@ -56,7 +56,7 @@ namespace MorseCode.Tests
             Assert.Equal("A?", Translation(host));
 
             host.Run("type textToTranslate ");
-            foreach (var key in "DotButton DotButton DotButton AddSlashButton DashButton DashButton BackspaceButton".Split(' '))
+            foreach (var key in "AddDotButton AddDotButton AddDotButton AddSlashButton AddDashButton AddDashButton BackspaceButton".Split(' '))
                 host.Run("tap " + key);
             Assert.Equal(".../-", Line(host, "textToTranslate"));
             Assert.Equal("St", Translation(host));
