@@ -46,7 +46,7 @@ namespace MorseCode.Models
                 IncorrectAnswersCount = incorrect,
                 LearningTime = totalTime,
                 AverageAnswerTime = TimeSpan.FromMilliseconds(averageTimeMilliseconds),
-                SessionCompleted = list.Max(session => session.SessionCompleted)
+                SessionCompleted = list.Select(session => session.SessionCompleted).DefaultIfEmpty().Max()
             };
         }
     }
