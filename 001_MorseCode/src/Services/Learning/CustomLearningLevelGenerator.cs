@@ -23,12 +23,12 @@ namespace MorseCode.Services.Learning
                 }
             }
 
-            // The given items become both the whole level and its new items. All known codes are
+            // The given items that match a known code become both the whole level and its new items. All known codes are
             // offered as the full set.
             return new CustomLearningLevel
             {
-                Items = items,
-                ItemsNewInThisLevel = items,
+                Items = itemsMeaningInAvailableLetters,
+                ItemsNewInThisLevel = itemsMeaningInAvailableLetters,
                 ItemsInAlllLevels = MorseCodesList
             };
         }
