@@ -49,7 +49,7 @@ namespace MorseCode.ValueConverters
                     var linkUrlEnd = linkUrlStart;
                     while (linkUrlEnd < str.Length && !str.HasSubstringOnPosition("]", linkUrlEnd, StringComparison.Ordinal)) linkUrlEnd += 1;
 
-                    var linkTitleStart = linkUrlEnd + "]".Length;
+                    var linkTitleStart = Math.Min(linkUrlEnd + "]".Length, str.Length);
                     var linkTitleEnd = linkTitleStart;
                     while (linkTitleEnd < str.Length && !str.HasSubstringOnPosition("[/link]", linkTitleEnd, StringComparison.Ordinal)) linkTitleEnd += 1;
 
