@@ -310,7 +310,8 @@ namespace MorseCode.ViewModels
             // Playing is marked before anything is awaited, so a second call made meanwhile sees
             // IsPlaying and returns.
             CurrentlyPlayedCode = qcodeToBePlayed;
-            morsePlayerCts = new CancellationTokenSource();
+            var cts = new CancellationTokenSource();
+            morsePlayerCts = cts;
 
             try
             {
@@ -325,7 +326,7 @@ namespace MorseCode.ViewModels
                 {
                     playbackStatus = await morsePlayer.PlayAsync(
                         morseCode,
-                        cancellationToken: morsePlayerCts.Token,
+                        cancellationToken: cts.Token,
                         callerNameForErrorReporting: NameForDebugging);
 
                     // The error is read right after PlayAsync. The player may be released
@@ -344,10 +345,13 @@ namespace MorseCode.ViewModels
             catch { }
             finally
             {
-                // The finally block always resets the state, so a failed or cancelled play never
-                // leaves the UI stuck as playing.
-                morsePlayerCts = null;
-                CurrentlyPlayedCode = null;
+                // The finally block resets the state unless a newer playback has started, so a
+                // failed or cancelled play never leaves the UI stuck as playing.
+                if (morsePlayerCts == cts)
+                {
+                    morsePlayerCts = null;
+                    CurrentlyPlayedCode = null;
+                }
             }
         }
         public void StopPlaying()
