@@ -176,6 +176,10 @@ namespace MorseCode.Tests
         public void OptionsMenuMakesRandomTextAndHidesAndShows()
         {
             var host = TestPhone.StartApp();
+            host.Run("go //settings");
+            host.Run("tap autodetectSwitch");
+            host.Run("go //translateText");
+            host.Run("tap switchTranslationDirectionButton");
             host.Run("tap More");
             host.Run("answer Common English words");
             host.Run("tap Generate random text");
@@ -187,6 +191,7 @@ namespace MorseCode.Tests
             host.Run("answer Random characters");
             host.Run("tap Generate random text");
             Assert.NotEqual(string.Join(" ", words), Line(host, "textToTranslate"));
+            Assert.Matches("^[·−/]+$", Translation(host));
 
             host.Run("tap More");
             host.Run("tap Hide original text");

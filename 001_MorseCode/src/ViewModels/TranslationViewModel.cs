@@ -996,6 +996,7 @@ namespace MorseCode.ViewModels
                 // switch the direction for a moment before it is set to ToMorse.
                 Text = randomText;
                 TranslationDirection = Direction.ToMorse;
+                TryTranslateText();
             }
         }
 
@@ -1045,6 +1046,7 @@ namespace MorseCode.ViewModels
 
                 Text = randomText;
                 TranslationDirection = Direction.ToMorse;
+                TryTranslateText();
             }
         }
 
@@ -1075,6 +1077,7 @@ namespace MorseCode.ViewModels
 
                 Text = stringBuilder.ToString();
                 TranslationDirection = Direction.ToMorse;
+                TryTranslateText();
             }
         }
 
