@@ -23,10 +23,10 @@ namespace MorseCode.Views.Learning.History.Calendar
             {
                 if (PlatformHelper.IsWindows)
                 {
-                    await System.Threading.Tasks.Task.Delay(500).ConfigureAwait(false);
+                    await System.Threading.Tasks.Task.Delay(500).ConfigureAwait(true);
                 }
 
-                await calendar.OnAppearing().ConfigureAwait(false);
+                await calendar.OnAppearing().ConfigureAwait(true);
             }
 
             if (PlatformHelper.IsWindows)
