@@ -35,16 +35,16 @@ namespace MorseCode.Views.Settings
 			{
 				this.speedSettingsGrid.ColumnDefinitions[0] = new ColumnDefinition
 				{
-					Width = new GridLength(0, GridUnitType.Star),
+					Width = new GridLength(0, GridUnitType.Auto),
 				};
 
 				this.farnsworthSpeedSettingsGrid.ColumnDefinitions[0] = new ColumnDefinition
 				{
-					Width = new GridLength(0, GridUnitType.Star),
+					Width = new GridLength(0, GridUnitType.Auto),
 				};
 
 				// Forces the labels to re-measure after their column switches from a fixed width
-				// back to star sizing.
+				// back to automatic sizing.
 				ControlsHelper.InvalidateMeasure(this.labelSpeedInWpm);
 				ControlsHelper.InvalidateMeasure(this.labelFarnsworthSpeedInWpm);
 			}
