@@ -178,6 +178,7 @@ namespace MorseCode.Views
                 return;
             }
 
+            this.IsPlaying = true;
             var playbackStatus = PlayingResult.Completed;
             string playbackError = string.Empty;
             this.morsePlayerCts = new CancellationTokenSource();
@@ -185,7 +186,6 @@ namespace MorseCode.Views
             try
             {
                 this.EnsurePlayerIsCreated();
-                this.IsPlaying = true;
                 // Playback runs on a worker thread. The code after the await resumes on the
                 // caller's context, so the toast and state updates happen there.
                 await Task.Run(async () =>
@@ -201,10 +201,12 @@ namespace MorseCode.Views
                     this.toastService?.Show(playbackError, false);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                // The exception is swallowed. The finally block still runs, so the callback gets
-                // the last assigned status, which is Completed if the player never returned.
+                // The exception is swallowed and shown as a toast. The finally block still runs,
+                // so the callback gets the Failed status.
+                playbackStatus = PlayingResult.Failed;
+                this.toastService?.Show(ex.Message, false);
                 return;
             }
             finally
@@ -246,11 +248,6 @@ namespace MorseCode.Views
                 else
                 {
                     this.morsePlayer = new MorsePlayerUsingSingleSoundFile(this.Speed, this.ToneFrequency, this.Volume, this.NoiseAmount, this.SamplesPerSecond);
-                }
-
-                if (this.IsPlaying)
-                {
-                    this.IsPlaying = false;
                 }
             }
         }
