@@ -85,128 +85,140 @@ namespace MorseCode.Droid.PlatformServices
             oFormat.SetInteger("max-input-size", 16384); //https://developer.android.com/reference/android/media/MediaFormat#KEY_MAX_INPUT_SIZE - used when encoding a raw audio buffer. 
 
             var codec = MediaCodec.CreateEncoderByType(COMPRESSED_AUDIO_FILE_MIME_TYPE); //throws IllegalArgumentException when the provided argument is not a valid mime type supported by MediaCodec class
-            codec.Configure(oFormat, null, null, MediaCodecConfigFlags.Encode);
-            codec.Start();
-            // These legacy buffer arrays are indexed by the buffer index that the dequeue calls
-            // return.
-            ByteBuffer[] codecInputBuffers = codec.GetInputBuffers(); // Note: Array of buffers
-            ByteBuffer[] codecOutputBuffers = codec.GetOutputBuffers();
-
-            var outBuffInfo = new MediaCodec.BufferInfo();
-
-            var hasMoreData = true;
-            double presentationTimeUs = 0;
-            var audioTrackIdx = 0;
-            var totalBytesRead = 0;
-            var percentComplete = 0;
-
-            do
+            try
             {
-                if (cancellationToken.IsCancellationRequested)
-                {
-                    break;
-                }
+                codec.Configure(oFormat, null, null, MediaCodecConfigFlags.Encode);
+                codec.Start();
+                // These legacy buffer arrays are indexed by the buffer index that the dequeue calls
+                // return.
+                ByteBuffer[] codecInputBuffers = codec.GetInputBuffers(); // Note: Array of buffers
+                ByteBuffer[] codecOutputBuffers = codec.GetOutputBuffers();
 
-                // Input buffers are filled until the codec has none free (-1 after the timeout) or
-                // the WAV is exhausted, and only then is the output drained.
-                var inputBufIndex = 0;
-                while (inputBufIndex != -1 && hasMoreData)
-                {
-                    if (cancellationToken.IsCancellationRequested)
-                    {
-                        break;
-                    }
+                var outBuffInfo = new MediaCodec.BufferInfo();
 
-                    inputBufIndex = codec.DequeueInputBuffer(CODEC_TIMEOUT_IN_MS);
-                    if (inputBufIndex >= 0)
-                    {
-                        ByteBuffer dstBuf = codecInputBuffers[inputBufIndex];
-                        dstBuf.Clear();
+                var hasMoreData = true;
+                double presentationTimeUs = 0;
+                var audioTrackIdx = 0;
+                var totalBytesRead = 0;
+                var percentComplete = 0;
+                var muxStarted = false;
 
-                        if (!wavContentProvider.HasReachedEnd)
-                        {
-                            int bufferLength = dstBuf.Limit();
-
-                            // Reading no more than the buffer's limit keeps Put from overflowing
-                            // the codec buffer.
-                            wavContentProvider.SetMaxBlockSizeInBytes(bufferLength);
-                            byte[] bytes = await wavContentProvider.GetNextBlockAndReportProgressAsync().ConfigureAwait(false);
-                            int bytesRead = bytes.Length;
-                            totalBytesRead += bytesRead;
-                            dstBuf.Put(bytes, 0, bytesRead);
-
-                            // Each buffer is stamped with the position before its block, then the
-                            // position advances; for example, at 8000 samples per second a
-                            // 16384-byte 16-bit block advances it by about 1,024,000 µs.
-                            codec.QueueInputBuffer(inputBufIndex, 0, bytesRead, (long)presentationTimeUs, 0);
-                            presentationTimeUs = wavContentProvider.CurrentPositionInMicroSeconds;
-                        }
-                        else
-                        {
-                            hasMoreData = false;
-                            // An empty buffer flagged EndOfStream makes the encoder flush and
-                            // finally emit an EndOfStream output buffer, which ends the outer
-                            // loop.
-                            codec.QueueInputBuffer(inputBufIndex, 0, 0, (long)presentationTimeUs, MediaCodecBufferFlags.EndOfStream);
-                        }
-                    }
-                }
-
-                // The output is drained until the dequeue returns -1 after the timeout.
-                int result = 0;
-                while (result != -1)
+                do
                 {
                     if (cancellationToken.IsCancellationRequested)
                     {
                         break;
                     }
 
-                    result = codec.DequeueOutputBuffer(outBuffInfo, CODEC_TIMEOUT_IN_MS);
-                    if (result >= 0)
+                    // Input buffers are filled until the codec has none free (-1 after the timeout) or
+                    // the WAV is exhausted, and only then is the output drained.
+                    var inputBufIndex = 0;
+                    while (inputBufIndex != -1 && hasMoreData)
                     {
-                        ByteBuffer outBuffer = codecOutputBuffers[result];
-                        outBuffer.Position(outBuffInfo.Offset);
-                        outBuffer.Limit(outBuffInfo.Offset + outBuffInfo.Size);
-
-                        // Codec config buffers are not written as samples; the muxer gets the
-                        // codec data from the output format passed to AddTrack.
-                        if ((outBuffInfo.Flags & MediaCodecBufferFlags.CodecConfig) != 0 && outBuffInfo.Size != 0)
+                        if (cancellationToken.IsCancellationRequested)
                         {
-                            codec.ReleaseOutputBuffer(result, false);
+                            break;
+                        }
+
+                        inputBufIndex = codec.DequeueInputBuffer(CODEC_TIMEOUT_IN_MS);
+                        if (inputBufIndex >= 0)
+                        {
+                            ByteBuffer dstBuf = codecInputBuffers[inputBufIndex];
+                            dstBuf.Clear();
+
+                            if (!wavContentProvider.HasReachedEnd)
+                            {
+                                int bufferLength = dstBuf.Limit();
+
+                                // Reading no more than the buffer's limit keeps Put from overflowing
+                                // the codec buffer.
+                                wavContentProvider.SetMaxBlockSizeInBytes(bufferLength);
+                                byte[] bytes = await wavContentProvider.GetNextBlockAndReportProgressAsync().ConfigureAwait(false);
+                                int bytesRead = bytes.Length;
+                                totalBytesRead += bytesRead;
+                                dstBuf.Put(bytes, 0, bytesRead);
+
+                                // Each buffer is stamped with the position before its block, then the
+                                // position advances; for example, at 8000 samples per second a
+                                // 16384-byte 16-bit block advances it by about 1,024,000 µs.
+                                codec.QueueInputBuffer(inputBufIndex, 0, bytesRead, (long)presentationTimeUs, 0);
+                                presentationTimeUs = wavContentProvider.CurrentPositionInMicroSeconds;
+                            }
+                            else
+                            {
+                                hasMoreData = false;
+                                // An empty buffer flagged EndOfStream makes the encoder flush and
+                                // finally emit an EndOfStream output buffer, which ends the outer
+                                // loop.
+                                codec.QueueInputBuffer(inputBufIndex, 0, 0, (long)presentationTimeUs, MediaCodecBufferFlags.EndOfStream);
+                            }
+                        }
+                    }
+
+                    // The output is drained until the dequeue returns -1 after the timeout.
+                    int result = 0;
+                    while (result != -1)
+                    {
+                        if (cancellationToken.IsCancellationRequested)
+                        {
+                            break;
+                        }
+
+                        result = codec.DequeueOutputBuffer(outBuffInfo, CODEC_TIMEOUT_IN_MS);
+                        if (result >= 0)
+                        {
+                            ByteBuffer outBuffer = codecOutputBuffers[result];
+                            outBuffer.Position(outBuffInfo.Offset);
+                            outBuffer.Limit(outBuffInfo.Offset + outBuffInfo.Size);
+
+                            // Codec config buffers are not written as samples; the muxer gets the
+                            // codec data from the output format passed to AddTrack.
+                            if ((outBuffInfo.Flags & MediaCodecBufferFlags.CodecConfig) != 0 && outBuffInfo.Size != 0)
+                            {
+                                codec.ReleaseOutputBuffer(result, false);
+                            }
+                            else
+                            {
+                                mux.WriteSampleData(audioTrackIdx, codecOutputBuffers[result], outBuffInfo);
+                                codec.ReleaseOutputBuffer(result, false);
+                            }
+                        }
+                        else if (result == (int)MediaCodecInfoState.OutputFormatChanged)
+                        {
+                            MediaFormat format = codec.OutputFormat;
+                            audioTrackIdx = mux.AddTrack(format);
+                            mux.Start();
+                            muxStarted = true;
+                        }
+                        else if (result is ((int)MediaCodecInfoState.OutputBuffersChanged) or ((int)MediaCodecInfoState.TryAgainLater))
+                        {
+                            //Ok, no worries - no need to go further
                         }
                         else
                         {
-                            mux.WriteSampleData(audioTrackIdx, codecOutputBuffers[result], outBuffInfo);
-                            codec.ReleaseOutputBuffer(result, false);
+                            Services.Logger.LogErrorJustOnce("AudioCompressorDequeueOutputBufferError", $"Unknown return code from dequeueOutputBuffer - {result}");
                         }
                     }
-                    else if (result == (int)MediaCodecInfoState.OutputFormatChanged)
-                    {
-                        MediaFormat format = codec.OutputFormat;
-                        audioTrackIdx = mux.AddTrack(format);
-                        mux.Start();
-                    }
-                    else if (result is ((int)MediaCodecInfoState.OutputBuffersChanged) or ((int)MediaCodecInfoState.TryAgainLater))
-                    {
-                        //Ok, no worries - no need to go further
-                    }
-                    else
-                    {
-                        Services.Logger.LogErrorJustOnce("AudioCompressorDequeueOutputBufferError", $"Unknown return code from dequeueOutputBuffer - {result}");
-                    }
+
+                    // For example, 500,000 of 1,000,000 bytes read gives 50.
+                    percentComplete = (int)Math.Round((totalBytesRead / (float)wavContentProvider.Size) * 100.0);
+
+                } while (outBuffInfo.Flags != MediaCodecBufferFlags.EndOfStream);
+
+                // After a cancellation the loop exits early, and Stop is called on the muxer only
+                // if it was started.
+                if (muxStarted)
+                {
+                    mux.Stop();
                 }
+                mux.Release();
 
-                // For example, 500,000 of 1,000,000 bytes read gives 50.
-                percentComplete = (int)Math.Round((totalBytesRead / (float)wavContentProvider.Size) * 100.0);
-
-            } while (outBuffInfo.Flags != MediaCodecBufferFlags.EndOfStream);
-
-            // After a cancellation the loop exits early, and Stop is still called on the muxer
-            // even if it was never started.
-            mux.Stop();
-            mux.Release();
-
-            await wavContentProvider.ProgressFinishedAsync().ConfigureAwait(false);
+                await wavContentProvider.ProgressFinishedAsync().ConfigureAwait(false);
+            }
+            finally
+            {
+                codec.Release();
+            }
         }
 
 

@@ -429,6 +429,8 @@ namespace Android.Media
 
         public void ReleaseOutputBuffer(int index, bool render) => busy[index] = false;
 
+        public void Release() { }
+
         public class BufferInfo : Java.Lang.Object
         {
             public int Offset { get; set; }
