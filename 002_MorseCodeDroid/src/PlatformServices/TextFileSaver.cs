@@ -207,15 +207,20 @@ namespace MorseCode.Droid.PlatformServices
                             {
                                 byte[] fileContentToWrite = await fileContentProvider.GetNextBlockAndReportProgressAsync().ConfigureAwait(false);
 
-                                // The block already read is dropped; the size written below is
-                                // still the provider's full Size, not the bytes actually written.
+                                // The block already read is dropped; the file is then cut to the
+                                // bytes actually written and the task is cancelled.
                                 if (lastCancellationToken.IsCancellationRequested)
+                                {
+                                    tcs.TrySetCanceled();
                                     break;
+                                }
 
                                 await fileOutputStream.WriteAsync(fileContentToWrite, 0, fileContentToWrite.Length).ConfigureAwait(false);
+                                totalBytesWritten += fileContentToWrite.Length;
                             }
 
-                            totalBytesWritten = fileContentProvider.Size;
+                            if (!tcs.Task.IsCanceled)
+                                totalBytesWritten = fileContentProvider.Size;
                         }
                         else
                         {
@@ -303,6 +308,8 @@ namespace MorseCode.Droid.PlatformServices
                     return;
                 }).ConfigureAwait(false);
 
+                if (lastCancellationToken.IsCancellationRequested)
+                    tcs.TrySetCanceled();
                 tcs.TrySetResult(uri.ToString() ?? string.Empty);
             }
             catch (Exception ex)
