@@ -332,7 +332,8 @@ namespace MorseCode.ViewModels
 			string playbackError = string.Empty;
 
 			CurrentlyPlayedCode = codeToBePlayed;
-			morsePlayerCts = new CancellationTokenSource();
+			var cts = new CancellationTokenSource();
+			morsePlayerCts = cts;
 
 			try
 			{
@@ -340,7 +341,7 @@ namespace MorseCode.ViewModels
 
 				await Task.Run(async () =>
 				{
-					playbackStatus = await morsePlayer.PlayAsync(codeToBePlayed.Replace(CharacterSeparator, "/"), startingPosition: 0, morsePlayerCts.Token, progress: null, NameForDebugging);
+					playbackStatus = await morsePlayer.PlayAsync(codeToBePlayed.Replace(CharacterSeparator, "/"), startingPosition: 0, cts.Token, progress: null, NameForDebugging);
 					playbackError = morsePlayer?.ErrorMessage;
 				});
 
@@ -353,10 +354,13 @@ namespace MorseCode.ViewModels
 			}
 			finally
 			{
-				// Always clears playing state, including after cancellation or an exception, both
-				// of which are swallowed here.
-				morsePlayerCts = null;
-				CurrentlyPlayedCode = null;
+				// Clears playing state, including after cancellation or an exception, both of
+				// which are swallowed here, unless a newer playback has started.
+				if (morsePlayerCts == cts)
+				{
+					morsePlayerCts = null;
+					CurrentlyPlayedCode = null;
+				}
 			}
 		}
 
