@@ -21,7 +21,7 @@ namespace MorseCode.Droid.Sound;
 /// Implementation for Android using Android.Media.MediaPlayer
 /// </summary>
 [Preserve(AllMembers = true)]
-public class SingleSoundPlayerUsingMediaPlayer : ISingleVawPlayer
+public class SingleSoundPlayerUsingMediaPlayer : ISingleWavPlayer
 {
 	private volatile MediaPlayer player;
 
@@ -67,10 +67,10 @@ public class SingleSoundPlayerUsingMediaPlayer : ISingleVawPlayer
 	public async Task CreatePlayerAsync(MorseCode.Models.Sounds.Sound sound)
 	{
 		string fullFileName = SoundFilesCache.GetRandomFullPathForCachedFile("wav");
-		WavSoundFile vawSoundFile = new(sound);
+		WavSoundFile wavSoundFile = new(sound);
 
 		await Task.Run(() =>
-			vawSoundFile.SaveAsFile(fullFileName, CancellationToken.None)
+			wavSoundFile.SaveAsFile(fullFileName, CancellationToken.None)
 		).ConfigureAwait(false);
 
 		tempSoundFileName = fullFileName;

@@ -19,7 +19,7 @@ namespace MorseCode.Models.Sounds
         }
 
         public void SaveAsFile(string fileName, System.Threading.CancellationToken cancellationToken,
-            bool includeVawHeader = true)
+            bool includeWavHeader = true)
         {
             if (cancellationToken.IsCancellationRequested)
             {
@@ -37,7 +37,7 @@ namespace MorseCode.Models.Sounds
 
             using (var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
             {
-                if (includeVawHeader)
+                if (includeWavHeader)
                 {
                     byte[] headerAsByteArray = HeaderAsByteArray();
                     fileStream.Write(headerAsByteArray, 0, headerAsByteArray.Length);

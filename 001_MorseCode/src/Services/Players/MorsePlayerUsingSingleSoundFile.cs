@@ -17,7 +17,7 @@ namespace MorseCode.Services.Players
     {
         private IMorseSpeed speed;
 
-        private ISingleVawPlayer vawPlayer;
+        private ISingleWavPlayer wavPlayer;
 
         public string ErrorMessage { get; private set; }
 
@@ -36,7 +36,7 @@ namespace MorseCode.Services.Players
             NoiseAmount = noiseAmount;
             SamplesPerSecond = samplesPerSecond;
 
-            vawPlayer = DependencyService.Get<ISingleVawPlayer>();
+            wavPlayer = DependencyService.Get<ISingleWavPlayer>();
         }
 
         public async Task<PlayingResult> PlayAsync(string morseCode, int startingPosition = 0, CancellationToken cancellationToken = default, IProgress<int> progress = null, string callerNameForErrorReporting = "")
@@ -66,9 +66,9 @@ namespace MorseCode.Services.Players
 
             try
             {
-                await this.vawPlayer.CreatePlayerAsync(sound).ConfigureAwait(false);
+                await this.wavPlayer.CreatePlayerAsync(sound).ConfigureAwait(false);
 
-                await this.vawPlayer.PlayAsync(cancellationToken).ConfigureAwait(false);
+                await this.wavPlayer.PlayAsync(cancellationToken).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {
@@ -78,7 +78,7 @@ namespace MorseCode.Services.Players
             {
                 this.ErrorMessage = ex.Message;
 
-                Logger.LogError("Playing using sound from " + callerNameForErrorReporting + " failed. " + this.vawPlayer?.AdditionalDebugInfo, ex);
+                Logger.LogError("Playing using sound from " + callerNameForErrorReporting + " failed. " + this.wavPlayer?.AdditionalDebugInfo, ex);
                 return PlayingResult.Failed;
             }
 
@@ -91,7 +91,7 @@ namespace MorseCode.Services.Players
         /// </summary>
         public void Release()
         {
-            this.vawPlayer?.ReleasePlayer();
+            this.wavPlayer?.ReleasePlayer();
         }
     }
 }

@@ -9,7 +9,7 @@ namespace MorseCode.Services.Players.Speaker
     ///     Clients need to create the player and release it after usage and they call Play() in a thread on
     ///     their own.
     /// </summary>
-    public interface ISingleVawPlayer
+    public interface ISingleWavPlayer
     {
         /// <summary>
         /// Must be called before PlayAsync.
