@@ -199,10 +199,10 @@ namespace MorseCode
             }
 
             // Let's handle emoticons which has two characters (char.IsSurrogate is not enough here)
-            var isThere2LowSurrogateCharactersInRow = currentPosition >= 2 && originalText.Length >= 2
+            var isSurrogatePairBeforePosition = currentPosition >= 2 && originalText.Length >= 2
                 && char.IsLowSurrogate(originalText[currentPosition-1]) && char.IsHighSurrogate(originalText[currentPosition-2]);
 
-            if (selectionLength == 0 && isThere2LowSurrogateCharactersInRow)
+            if (selectionLength == 0 && isSurrogatePairBeforePosition)
             {               
                 currentPosition = currentPosition - 2;
                 selectionLength = 2;

@@ -220,8 +220,8 @@ namespace MorseCode.Services
 
             // Check if the form is question form - does it end with a question mark
             bool hasQuestionSign = index < text.Length && text[index] == '?';
-            // Length of this Q-code
-            var length = !hasQuestionSign ? position + qCode.Code.Length : (index + 1);
+            // End of this Q-code in the text
+            var endIndex = !hasQuestionSign ? position + qCode.Code.Length : (index + 1);
 
             // Length is the code length, or runs through the '?'. Example: "QRL ?" at 0 gives
             // Length 5 and HasQuestionForm true.
@@ -229,7 +229,7 @@ namespace MorseCode.Services
             {
                 QCode = qCode,
                 PositionInText = position,
-                Length = length - position,
+                Length = endIndex - position,
                 HasQuestionForm = hasQuestionSign,
             };
 

@@ -300,10 +300,10 @@ namespace MorseCode.Services
             }
 
             // At the end of a sentence (interpunction)
-            bool additionalTabUsed = this.AddRandomSentenceEndingInterpunction(sb);
+            bool sentenceEndingAdded = this.AddRandomSentenceEndingInterpunction(sb);
             // The space between sentences is added only after a terminator. Without '.' and '?',
             // sentences run together.
-            if (!isLastSentence & additionalTabUsed)
+            if (!isLastSentence & sentenceEndingAdded)
             {
                 sb.Append(' ');
             }

@@ -68,12 +68,12 @@ namespace MorseCode.Services
 
             int sum = 0;
             // Holds the last index with a non-zero weight seen by the loop.
-            int firstIndexWithWeight = 0;
+            int lastIndexWithWeight = 0;
             for (int i = 0; i < ItemsWeights.Count(); i++)
             {
                 if (ItemsWeights[i] != 0)
                 {
-                    firstIndexWithWeight = i;
+                    lastIndexWithWeight = i;
                     sum += ItemsWeights[i];
                     if (randomInt < sum)
                     {
@@ -83,7 +83,7 @@ namespace MorseCode.Services
             }
 
             // Return some item with a weight greater than zero, when no unique item was found
-            return firstIndexWithWeight;
+            return lastIndexWithWeight;
         }
     }
 }

@@ -98,6 +98,6 @@ namespace MorseCode.Services.Learning
         StandardLearningLevelCourseGenerator standardLearningLevelGenerator = new StandardLearningLevelCourseGenerator();
         CustomLearningLevelGenerator customLearningLevelGenerator = new CustomLearningLevelGenerator();
 
-        readonly LearningCourse dia = new LearningCourse();
+        readonly LearningCourse learningCourse = new LearningCourse();
     }
 }

@@ -26,15 +26,15 @@ namespace MorseCode.Services.LinguisticTools
         /// </summary>
         public static string ComposeSyllable(char firstChar, char secondChar, char? thirdChar)
         {
-            int a = InitSound.IndexOf(firstChar);
-            int b = MedialSound.IndexOf(secondChar);
-            int c = thirdChar.HasValue ? FinalSound.IndexOf(thirdChar.Value) : 0;
+            int initIndex = InitSound.IndexOf(firstChar);
+            int medialIndex = MedialSound.IndexOf(secondChar);
+            int finalIndex = thirdChar.HasValue ? FinalSound.IndexOf(thirdChar.Value) : 0;
             // If any jamo is not in its table, the input characters are returned as they are, and
             // a null third char adds nothing.
-            if (a >= 0 && b >= 0 && c >= 0)
+            if (initIndex >= 0 && medialIndex >= 0 && finalIndex >= 0)
             {
                 // found the character in Korean characater set
-                return (char)(0xAC00 + a * 588 + b * 28 + c) + "";
+                return (char)(0xAC00 + initIndex * 588 + medialIndex * 28 + finalIndex) + "";
             }
             else
             {
@@ -76,18 +76,18 @@ namespace MorseCode.Services.LinguisticTools
                 // index, the next mod 21 is the medial, and the rest is the initial. For example,
                 // 0xD55C - 0xAC00 = 10588 gives final 4, medial 0, initial 18.
                 int code = syllable - 0xAC00;
-                int initSoundCode = code % 28;
-                int medialSoundCode = (code - initSoundCode) / 28 % 21;
-                int firstSoundCode = ((code - initSoundCode) / 28 - medialSoundCode) / 21;
+                int finalSoundCode = code % 28;
+                int medialSoundCode = (code - finalSoundCode) / 28 % 21;
+                int initSoundCode = ((code - finalSoundCode) / 28 - medialSoundCode) / 21;
                 // A final index of 0 means no final consonant, so only two jamo are returned.
-                if (initSoundCode > 0)
+                if (finalSoundCode > 0)
                 {
                     // it has all 3 jamos
-                    return $"{InitSound[firstSoundCode]}{MedialSound[medialSoundCode]}{FinalSound[initSoundCode]}";
+                    return $"{InitSound[initSoundCode]}{MedialSound[medialSoundCode]}{FinalSound[finalSoundCode]}";
                 }
                 else
                 {
-                    return $"{InitSound[firstSoundCode]}{MedialSound[medialSoundCode]}";
+                    return $"{InitSound[initSoundCode]}{MedialSound[medialSoundCode]}";
                 }
             }
             // Characters outside the syllable range are returned unchanged.
