@@ -101,19 +101,19 @@ namespace MorseCode.ViewModels
                 }
 
                 // Every answered character that first appeared at exactly that latest time.
-                var firstCharactersLearned = Characters?.Where(it => it.AnsweredAtLeastOnce && it.AppeardFirstTime == whenLastCharacterWasAdded)
+                var lastCharactersLearned = Characters?.Where(it => it.AnsweredAtLeastOnce && it.AppeardFirstTime == whenLastCharacterWasAdded)
                     .OrderBy(it => (int)it.GetDefaultCharacterGroup())
                     .ThenBy(it => it.Character)
                     .ToList();
 
-                if (firstCharactersLearned == null)
+                if (lastCharactersLearned == null)
                 {
                     return string.Empty;
                 }
 
                 string date = whenLastCharacterWasAdded?.ToShortDateString() ?? "-";
 
-                return string.Join(", ", firstCharactersLearned) + $" ({date})";
+                return string.Join(", ", lastCharactersLearned) + $" ({date})";
             }
         }
 

@@ -241,14 +241,14 @@ namespace MorseCode.ViewModels
 
 			isExportingLearningHistory = true;
 
-			TaskCompletionSource<bool> waitGenerateAudioCompletionSource = new TaskCompletionSource<bool>();
+			TaskCompletionSource<bool> waitExportCompletionSource = new TaskCompletionSource<bool>();
 
-			ExportHistory content = new ExportHistory(waitGenerateAudioCompletionSource, this);
+			ExportHistory content = new ExportHistory(waitExportCompletionSource, this);
 			await Shell.Current.Navigation.PushModalAsync(content);
 
 			// The modal page completes this source when it closes; until then the flag stays set
 			// and repeated calls return early.
-			bool result = await waitGenerateAudioCompletionSource.Task;
+			bool result = await waitExportCompletionSource.Task;
 
 			isExportingLearningHistory = false;
 
@@ -326,12 +326,12 @@ namespace MorseCode.ViewModels
 
 			isImportingLearningHistory = true;
 
-			TaskCompletionSource<bool> waitGenerateAudioCompletionSource = new TaskCompletionSource<bool>();
+			TaskCompletionSource<bool> waitImportCompletionSource = new TaskCompletionSource<bool>();
 
-			ImportHistory content = new ImportHistory(waitGenerateAudioCompletionSource, this);
+			ImportHistory content = new ImportHistory(waitImportCompletionSource, this);
 			await Shell.Current.Navigation.PushModalAsync(content);
 
-			bool result = await waitGenerateAudioCompletionSource.Task;
+			bool result = await waitImportCompletionSource.Task;
 
 			isImportingLearningHistory = false;
 

@@ -20,9 +20,9 @@ namespace MorseCode.Views.Learning.History
 
         ViewModels.LearningHistoryViewModel ViewModel => BindingContext as ViewModels.LearningHistoryViewModel;
 
-        public ExportHistory(TaskCompletionSource<bool> waitGenerateAudioCompletionSource, ViewModels.LearningHistoryViewModel viewModel)
+        public ExportHistory(TaskCompletionSource<bool> waitExportCompletionSource, ViewModels.LearningHistoryViewModel viewModel)
         {
-            tcs = waitGenerateAudioCompletionSource;
+            tcs = waitExportCompletionSource;
 
             BindingContext = viewModel;
 

@@ -16,9 +16,9 @@ namespace MorseCode.Views.Learning.History
 
 		private LearningHistoryViewModel ViewModel => BindingContext as LearningHistoryViewModel;
 
-		public ImportHistory(TaskCompletionSource<bool> waitGenerateAudioCompletionSource, LearningHistoryViewModel viewModel)
+		public ImportHistory(TaskCompletionSource<bool> waitImportCompletionSource, LearningHistoryViewModel viewModel)
 		{
-			tcs = waitGenerateAudioCompletionSource;
+			tcs = waitImportCompletionSource;
 			BindingContext = viewModel;
 			InitializeComponent();
 		}
