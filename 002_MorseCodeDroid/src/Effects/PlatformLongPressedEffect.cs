@@ -64,9 +64,9 @@ namespace MorseCode.Droid.Effects
         private void Control_LongClick(object sender, Android.Views.View.LongClickEventArgs e)
         {
             Console.WriteLine("Invoking long click command");
-            ICommand tapCommand = LongPressedEffectDef.GetLongTapCommand(Element);
-            object tapCommandParameter = LongPressedEffectDef.GetLongTapCommandParameter(Element);
-            tapCommand?.Execute(tapCommandParameter);
+            ICommand longTapCommand = LongPressedEffectDef.GetLongTapCommand(Element);
+            object longTapCommandParameter = LongPressedEffectDef.GetLongTapCommandParameter(Element);
+            longTapCommand?.Execute(longTapCommandParameter);
         }
 
         protected override void OnDetached()

@@ -112,19 +112,19 @@ namespace MorseCode.Droid.PlatformServices
             Intent chooserIntent = Intent.CreateChooser(intent, FilePickerTitle);
             MainActivityHelper.StartActivityForResult(chooserIntent, OpenFileCode);
 
-            var task = await tcs.Task.ConfigureAwait(false);
+            var result = await tcs.Task.ConfigureAwait(false);
 
             // A cancelled task makes the await throw, so this check only turns a null result into
             // Cancel.
-            if (tcs.Task.IsCanceled || task == null)
+            if (tcs.Task.IsCanceled || result == null)
             {
-                task = new FileLoaderResult(FileLoaderResult.ResultType.Cancel);
+                result = new FileLoaderResult(FileLoaderResult.ResultType.Cancel);
             }
 
             tcs = null;
             MainActivityHelper.OnActivityResultAction = null;
 
-            return task;
+            return result;
         }
 
 

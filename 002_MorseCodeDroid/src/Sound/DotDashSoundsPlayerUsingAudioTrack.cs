@@ -200,13 +200,11 @@ public class DotDashSoundsPlayerUsingAudioTrack : IDotDashSoundsPlayer
 			using (cancellationToken.Register(CancelPlaying))
 			{
 				int offset = 0;
-				// Although named samples, this counts bytes; with 16-bit PCM each sample takes two
-				// bytes.
-				int samplesToWrite = sound?.Length ?? 0;
+				int bytesToWrite = sound?.Length ?? 0;
 
 				//doing the following instead of writing the entire array at once, so that
 				//sound can get cancelled at any time quicker, without playing any pending samples
-				while (offset < samplesToWrite)
+				while (offset < bytesToWrite)
 				{
 					if (cancellationToken.IsCancellationRequested)
 					{
@@ -219,23 +217,23 @@ public class DotDashSoundsPlayerUsingAudioTrack : IDotDashSoundsPlayer
 
 					//see https://developer.android.com/reference/android/media/AudioTrack:
 					//"AudioTrack Lower Latency option"
-					const int SmallSampleSize = 40960;
+					const int ChunkSizeInBytes = 40960;
 					// Takes a full 40960-byte chunk while more remains, else the remainder; e.g.
 					// 100000 bytes go as 40960, 40960, 18080.
-					int samplesToWriteNow =
-						((offset + SmallSampleSize) < samplesToWrite) ?
-						SmallSampleSize : (samplesToWrite - offset);
+					int bytesToWriteNow =
+						((offset + ChunkSizeInBytes) < bytesToWrite) ?
+						ChunkSizeInBytes : (bytesToWrite - offset);
 
 					// A null track yields no status and the loop just skips ahead; negative
 					// results are error codes, logged once per group without stopping playback.
-					int? writeStatus = audioTrack?.Write(sound, offset, samplesToWriteNow);
+					int? writeStatus = audioTrack?.Write(sound, offset, bytesToWriteNow);
 					if (writeStatus.HasValue && writeStatus.Value < 0)
 					{
 						Logger.LogWarningJustOnce(
 							AudioTrackWriteErrorResultLoggingGroup,
 							$"{nameof(DotDashSoundsPlayerUsingAudioTrack)}: AudioTrack.Write returned code {writeStatus}");
 					}
-					offset += samplesToWriteNow;
+					offset += bytesToWriteNow;
 				}
 			}
 		}

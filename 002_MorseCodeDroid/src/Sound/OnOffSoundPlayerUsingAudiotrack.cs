@@ -168,12 +168,12 @@ public class OnOffSoundPlayerUsingAudiotrack : IPlatformOnOffSoundPlayer
 		}
 	}
 
-	private void GeneratePreCoumputedNoiseData(WhiteNoiseGenerator toneGenerator, ref float[] dataInFloat)
+	private void GeneratePreCoumputedNoiseData(WhiteNoiseGenerator noiseGenerator, ref float[] dataInFloat)
 	{
 		int numberOfSamples = dataInFloat.Length;
 		for (int i = 0; i < numberOfSamples; i++)
 		{
-			dataInFloat[i] = toneGenerator.GetNextSampleAsFloat();
+			dataInFloat[i] = noiseGenerator.GetNextSampleAsFloat();
 		}
 	}
 }

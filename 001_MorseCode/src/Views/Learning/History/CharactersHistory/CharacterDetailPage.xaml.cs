@@ -36,10 +36,10 @@ namespace MorseCode.Views.Learning.History.CharactersHistory
             Logger.SetPage(nameof(CharacterDetailPage));
             base.OnAppearing();
 
-            await LoadSessionDetail(Character).ConfigureAwait(false);
+            await LoadCharacterDetail(Character).ConfigureAwait(false);
         }
 
-        private async Task LoadSessionDetail(string character)
+        private async Task LoadCharacterDetail(string character)
         {
             var model = await GetModel(character);
 
