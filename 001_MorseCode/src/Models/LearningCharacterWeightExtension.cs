@@ -24,16 +24,13 @@ namespace MorseCode.Models
             return result;
         }
 
-        /// <summary>
-        /// The cast truncates toward zero, so a weight of 2.9 is stored as 2.
-        /// </summary>
         public static List<LearningCharacterWeightDb> ToDatabase(this WeightsForCharactersDictionary characterWeightDictionary)
         {
             var result = new List<LearningCharacterWeightDb>();
 
             foreach (var item in characterWeightDictionary.Keys)
             {
-                var weight = (int)characterWeightDictionary[item];
+                var weight = characterWeightDictionary[item];
 
                 result.Add(new LearningCharacterWeightDb { Character = item, Weight = weight });
             }

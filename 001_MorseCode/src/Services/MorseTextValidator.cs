@@ -54,7 +54,7 @@ namespace MorseCode.Services
             // Only the first character of CharacterSeparator is compared, so "//" is checked as
             // '/'. Null or empty falls back to '/'.
             char separator = !string.IsNullOrEmpty(this.CharacterSeparator) ?
-                this.CharacterSeparator[0] : "/"[0];
+                this.CharacterSeparator[0] : '/';
 
             foreach (var character in morseText)
             {

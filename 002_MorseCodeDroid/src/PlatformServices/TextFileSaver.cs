@@ -240,7 +240,7 @@ namespace MorseCode.Droid.PlatformServices
                         //FileOutputStream does not provide any automatic truncate functionality,
                         //so let us truncate it through the file channel
                         if (fileOutputStream.Channel != null)
-                            await fileOutputStream.Channel.TruncateAsync((long)totalBytesWritten);
+                            await fileOutputStream.Channel.TruncateAsync(totalBytesWritten);
 
                         // Closing is explicit because the truncate above must finish before the
                         // result is reported.

@@ -16,12 +16,12 @@ public static class MorseViewGroupExtensions
             View currentChild = self.GetChildAt(index);
             switch (currentChild)
             {
-                case T _:
-                    yield return currentChild as T;
+                case T match:
+                    yield return match;
                     break;
-                case ViewGroup _:
+                case ViewGroup group:
                 {
-                    var children = (currentChild as ViewGroup).GetChildrenOfType<T>();
+                    var children = group.GetChildrenOfType<T>();
                     foreach (T child in children)
                     {
                         yield return child;

@@ -49,7 +49,7 @@ namespace MorseCode.Models.Sounds
         /// <returns>The value of wave function in the current moment of time</returns>
         public double GetNextSampleAsDouble()
         {
-            var value = amplitude * (double)Math.Sin(theta);
+            var value = amplitude * Math.Sin(theta);
             theta += sampleIncrement;
             return value;
         }
