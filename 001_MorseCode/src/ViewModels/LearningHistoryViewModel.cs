@@ -124,8 +124,7 @@ namespace MorseCode.ViewModels
 
 				try
 				{
-					LearningSessionsRepository repository = await LearningSessionsRepository.GetInstanceAsync();
-					learningSessionsRepository = repository;
+					learningSessionsRepository = await LearningSessionsRepository.GetInstanceAsync();
 				}
 				catch (Exception ex)
 				{

@@ -660,8 +660,7 @@ namespace MorseCode.ViewModels
             Volume = this.settings.Volume;
             // Noise is stored as an amount, so it is converted to the nearest lower level. A
             // stored amount between table entries is saved back as that entry's value.
-            var noiseLevel = ConvertNoiseAmountToLevel(this.settings.NoiseAmount);
-            NoiseLevel = noiseLevel;
+            NoiseLevel = ConvertNoiseAmountToLevel(this.settings.NoiseAmount);
             SamplesPerSecond = this.settings.SamplesPerSecond;
             UseLegacySoundPlayerOnUwp = this.settings.UseLegacySoundPlayerOnUwp;
             UseLegacyFlashlightOnAndroid = this.settings.UseLegacyFlashlightOnAndroid;

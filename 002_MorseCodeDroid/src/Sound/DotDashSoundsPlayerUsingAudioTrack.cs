@@ -89,8 +89,6 @@ public class DotDashSoundsPlayerUsingAudioTrack : IDotDashSoundsPlayer
 		{
 			//(AudioTrack.Error or AudioTrack.BadValue) are not valid buffer sizes. Use something else instead
 			const int Fallback = 8024;
-			var exc = new ApplicationException(
-				string.Format("Buffer size returned by AudioTrack.GetMinBufferSize is not valid: {0}", minBufferSize));
 			Logger.LogErrorJustOnce(
 				"InvalidAudioTrackGetMinBufferSize",
 				string.Format("Buffer size returned by AudioTrack.GetMinBufferSize is not valid: {0} in {1}." +

@@ -30,8 +30,7 @@ public class OnOffSoundPlayerUsingAudiotrack : IPlatformOnOffSoundPlayer
 
 	private double NumberOfSamplesInForOneWave(double frequency, double samplesPerSecond)
 	{
-		double result = samplesPerSecond / frequency; //e.g. 44100Hz / 10000Hz
-		return result;
+		return samplesPerSecond / frequency; //e.g. 44100Hz / 10000Hz
 	}
 	/// <summary>
 	/// Rounds up to the next multiple, e.g. 44100 with 800 gives 44800, so one wave spans a whole
@@ -39,8 +38,7 @@ public class OnOffSoundPlayerUsingAudiotrack : IPlatformOnOffSoundPlayer
 	/// </summary>
 	private int FindClosestIntegerDividibleBy(int originalInteger, int divider)
 	{
-		int result = (int)(Math.Ceiling((double)originalInteger / divider) * divider);
-		return result;
+		return (int)(Math.Ceiling((double)originalInteger / divider) * divider);
 	}
 
 	public Task<PrepareForSendingResult> PrepareForSendingAsync()

@@ -134,7 +134,7 @@ public class SingleSoundPlayerUsingMediaPlayer : ISingleWavPlayer
 		player.Start();
 		using (cancellationToken.Register(CancelPlaying))
 		{
-			bool success = await tcsPlaying.Task;
+			await tcsPlaying.Task;
 		}
 
 		//This last bit is to avoid cutting the last wave of the sound. Right now the logic is that:

@@ -11,9 +11,7 @@ namespace MorseCode.Models.Sounds
         {
             if (noiseAmount > 0)
             {
-                var soundEffect = new AddedNoiseSoundEffect(originalSound, noiseAmount, random);
-
-                return soundEffect;
+                return new AddedNoiseSoundEffect(originalSound, noiseAmount, random);
             }
 
             return originalSound;
@@ -24,16 +22,12 @@ namespace MorseCode.Models.Sounds
         /// </summary>
         public static SoundEffect WithSmoothedStart(this Sound originalSound, int smoothingFramesCount)
         {
-            var smothingEffect = new SmoothingSoundEffect(originalSound, startSmoothingFramesCount: smoothingFramesCount);
-
-            return smothingEffect;
+            return new SmoothingSoundEffect(originalSound, startSmoothingFramesCount: smoothingFramesCount);
         }
 
         public static SoundEffect WithSmoothedEnd(this Sound originalSound, int smoothingFramesCount)
         {
-            var smothingEffect = new SmoothingSoundEffect(originalSound, endSmoothingFramesCount: smoothingFramesCount);
-
-            return smothingEffect;
+            return new SmoothingSoundEffect(originalSound, endSmoothingFramesCount: smoothingFramesCount);
         }
     }
 }

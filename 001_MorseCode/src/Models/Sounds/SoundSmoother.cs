@@ -14,8 +14,7 @@ namespace MorseCode.Models.Sounds
                 // At index 0 the division yields infinity and the gain becomes 0, so no division
                 // error is raised.
                 double levelMultiplicator = 1 / ((double)startSmoothingFramesCount / (double)sampleIndex);
-                double result = originalSoundSample * levelMultiplicator;
-                return result;
+                return originalSoundSample * levelMultiplicator;
             }
 
             // The last sample has indexFromEnd 1, so it is never fully silenced.
@@ -24,8 +23,7 @@ namespace MorseCode.Models.Sounds
             if (endSmoothingFramesCount > 0 && indexFromEnd < endSmoothingFramesCount)
             {
                 double levelMultiplicator = 1 / ((double)endSmoothingFramesCount / (double)indexFromEnd);
-                double result = originalSoundSample * levelMultiplicator;
-                return result;
+                return originalSoundSample * levelMultiplicator;
             }
 
             return originalSoundSample;

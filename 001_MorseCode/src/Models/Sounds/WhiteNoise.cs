@@ -39,9 +39,7 @@ namespace MorseCode.Models.Sounds
         /// </summary>
         public override double GetSampleAsDouble(int number)
         {
-            double noiseSample = WhiteNoiseGenerator.GetNextSampleAsDouble(rand, NoiseVolume);
-
-            return noiseSample;
+            return WhiteNoiseGenerator.GetNextSampleAsDouble(rand, NoiseVolume);
         }
     }
 }

@@ -278,8 +278,7 @@ namespace MorseCode.Services.Learning
         public string[] GetPossibleAnswers()
         {
             var possibleAnswersGenerator = new PossibleAnswersGenerator(LearningLevel.Items, LearningLevel.ItemsInAlllLevels, CharacterSeparator, random);
-            var possibleAnswers = possibleAnswersGenerator.GetPossibleAnswers(CurrentQuestion);
-            return possibleAnswers;
+            return possibleAnswersGenerator.GetPossibleAnswers(CurrentQuestion);
         }
 
         public string[] GetPossibleAnswersOrderedAlphabetically()

@@ -87,9 +87,7 @@ namespace MorseCode.Services.Learning
             }
 
             // from list to array
-            string[] possibleAnswers = possibleAnswersList.ToArray();
-
-            return possibleAnswers;
+            return possibleAnswersList.ToArray();
         }
 
         /// <summary>
