@@ -141,7 +141,7 @@ namespace MorseCode.ViewModels
 			int tabIndex = SelectedTabIndex;
 			if (tabIndex >= TabsCount - 1)
 			{
-				SelectedTabIndex = 0; // FROM last tab directly to 'Sessions' tab (first)
+				SelectedTabIndex = SessionsTabIndex; // FROM last tab directly to 'Sessions' tab (first)
 			}
 			else 
 			{ 
@@ -151,7 +151,7 @@ namespace MorseCode.ViewModels
 		public void SwitchToPreviousTab()
 		{
 			int tabIndex = SelectedTabIndex;
-			if (tabIndex <= 0)
+			if (tabIndex <= SessionsTabIndex)
 			{
 				SelectedTabIndex = TabsCount - 1; // FROM 'Sessions' tab (first) directly to 'Calendar' tab
 			}

@@ -236,8 +236,8 @@ namespace MorseCode.Views.Settings
                 page: this,
                 title: Strings.Frequency,
                 initialValue: viewModel.ToneFrequency,
-                minValue: 300,
-                maxValue: 1500);
+                minValue: SettingsViewModel.FrequencyMinimumValue,
+                maxValue: SettingsViewModel.FrequencyMaximumValue);
 
             if (newValue.HasValue)
                 viewModel.ToneFrequency = newValue.Value;
@@ -251,8 +251,8 @@ namespace MorseCode.Views.Settings
                 page: this,
                 title: Strings.Volume,
                 initialValue: viewModel.Volume,
-                minValue: 5,
-                maxValue: 100);
+                minValue: SettingsViewModel.VolumeMinimumValue,
+                maxValue: SettingsViewModel.VolumeMaximumValue);
 
             if (newValue.HasValue)
                 viewModel.Volume = newValue.Value;
@@ -264,8 +264,8 @@ namespace MorseCode.Views.Settings
         {
             // The prompt works in percents, so the limits come from noise levels 0 and 10, and the
             // answer is converted back to a level.
-            var minValuePercents = viewModel.ConvertNoiseLevelToPercents(0);
-            var maxValuePercents = viewModel.ConvertNoiseLevelToPercents(10);
+            var minValuePercents = viewModel.ConvertNoiseLevelToPercents(SettingsViewModel.NoiseLevelMinimumValue);
+            var maxValuePercents = viewModel.ConvertNoiseLevelToPercents(SettingsViewModel.NoiseLevelMaximumValue);
 
             int? newValue = await SettingsViewModel.DisplayPromptAndTryGetValue(
                 page: this,
@@ -286,8 +286,8 @@ namespace MorseCode.Views.Settings
                 page: this,
                 title: Strings.TimeLimitValue,
                 initialValue: viewModel.TimeLimitForAnswerSeconds,
-                minValue: 1,
-                maxValue: 15);
+                minValue: SettingsViewModel.TimeLimitMinimumValue,
+                maxValue: SettingsViewModel.TimeLimitMaximumValue);
 
             if (newValue.HasValue)
                 viewModel.TimeLimitForAnswerSeconds = newValue.Value;

@@ -96,14 +96,13 @@ namespace MorseCode.Views.Settings
 
 		private async void SetWordsPerMinuteValue(object sender, EventArgs e)
 		{
-			// The 4 to 30 bounds mirror the normal-speed slider's Minimum and Maximum; change both
-			// together.
+			// The bounds are the normal-speed slider's Minimum and Maximum.
 			int? newValue = await SettingsViewModel.DisplayPromptAndTryGetValue(
 				this.TryGetPage(),
 				Strings.SpeedInWpm,
 				ViewModel.SpeedInWordsPerMinute,
-				4,
-				30);
+				SettingsViewModel.MinWordsPerMinute,
+				SettingsViewModel.MaxWordsPerMinute);
 
 			// With no value returned, the setting is left unchanged.
 			if (newValue.HasValue)
@@ -114,13 +113,13 @@ namespace MorseCode.Views.Settings
 
 		private async void SetFarnsworthSpeedValue(object sender, EventArgs e)
 		{
-			// The 1 to 30 bounds mirror the Farnsworth slider's range in the XAML.
+			// The bounds are the Farnsworth slider's range in the XAML.
 			int? newValue = await SettingsViewModel.DisplayPromptAndTryGetValue(
 				this.TryGetPage(),
 				Strings.FarnsworthSpeedInWpm,
 				ViewModel.FarnsworthSpeedInWordsPerMinute,
-				1,
-				30);
+				SettingsViewModel.MinFarnsworth,
+				SettingsViewModel.MaxFarnsworth);
 
 			if (newValue.HasValue)
 			{
