@@ -152,7 +152,7 @@ public class ExtendedEditorRenderer : EditorAppCompatRenderer
             }
 
             using InputMethodManager inputMethodManager =
-                (InputMethodManager)Control.Context.GetSystemService("input_method");
+                (InputMethodManager)Control.Context.GetSystemService(Android.Content.Context.InputMethodService);
             // A view with no window token is not attached, so there is no keyboard to hide.
             if (Control.WindowToken is { } token && inputMethodManager != null)
             {

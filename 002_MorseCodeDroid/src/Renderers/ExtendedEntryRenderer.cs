@@ -121,7 +121,7 @@ public class ExtendedEntryRenderer : EntryAppCompatRenderer
             }
 
             using InputMethodManager inputMethodManager =
-                (InputMethodManager)Control.Context.GetSystemService("input_method");
+                (InputMethodManager)Control.Context.GetSystemService(Android.Content.Context.InputMethodService);
             // Without a window token the view is detached, so there is nothing to hide.
             if (Control.WindowToken is { } token && inputMethodManager != null)
             {
