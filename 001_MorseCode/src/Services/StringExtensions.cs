@@ -7,8 +7,7 @@ namespace MorseCode.Services
 {
     /// <summary>
     /// String helpers shared by the Morse translators and the word generator. Localized casing uses
-    /// the culture from the registered ILocalizeService, so it needs Xamarin.Forms
-    /// DependencyService to be set up first.
+    /// the culture that LanguageSelectorService gives.
     /// </summary>
     public static class StringExtensions
     {

@@ -7,7 +7,7 @@ namespace MorseCode.Views
     {
         public MenuButton()
         {
-            this.HeightRequest = 42;
+            this.HeightRequest = Translating.TranslatorOptionsMenu.DefaultMenuButtonHeight;
             // Platform-specific calls affect only Android renderers; other platforms ignore them
             // and keep their default padding and shadow.
             this.On<Xamarin.Forms.PlatformConfiguration.Android>()

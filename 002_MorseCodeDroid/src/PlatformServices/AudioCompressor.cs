@@ -76,8 +76,6 @@ namespace MorseCode.Droid.PlatformServices
             // audio.
             wavContentProvider.SkipWavHeader();
             var oFormat = MediaFormat.CreateAudioFormat(COMPRESSED_AUDIO_FILE_MIME_TYPE, wavContentProvider.SamplesPerSecond, 1);
-            // The raw value 2 is used instead of the enum constant; the existing comment explains
-            // the Android 6 conversion problem.
             oFormat.SetInteger("aac-profile", 2); // 2 for AACObjectLC, do not use `MediaCodecProfileType.Aacobjectlc` because it interprit the `(int)` conversion wrongly on Android 6, but Android 11 works great
             oFormat.SetInteger(MediaFormat.KeyBitRate, COMPRESSED_AUDIO_FILE_BIT_RATE);
             // This caps the input buffer size, and each block read from the WAV is limited to the

@@ -23,7 +23,7 @@ namespace MorseCode.Views.Learning.History
         {
             // since we are creating the command manually in code, we need to manually define the binding...
             LearningHistoryViewModel? dataContext = sessionsListPage?.BindingContext as LearningHistoryViewModel;
-            // Does nothing if the sessions tab has no SessionsListViewModel yet or its command
+            // Does nothing if the sessions tab has no LearningHistoryViewModel yet or its command
             // refuses to run.
             if (dataContext?.ClearAllCommand?.CanExecute(null) == true)
             {
