@@ -995,8 +995,11 @@ namespace MorseCode.ViewModels
                 // The direction is set after the text, so autodetection in the Text setter may
                 // switch the direction for a moment before it is set to ToMorse.
                 Text = randomText;
-                TranslationDirection = Direction.ToMorse;
-                TryTranslateText();
+                if (TranslationDirection != Direction.ToMorse)
+                {
+                    TranslationDirection = Direction.ToMorse;
+                    TryTranslateText();
+                }
             }
         }
 
@@ -1045,8 +1048,11 @@ namespace MorseCode.ViewModels
                 var randomText = wordGenerator.GetWords(10);
 
                 Text = randomText;
-                TranslationDirection = Direction.ToMorse;
-                TryTranslateText();
+                if (TranslationDirection != Direction.ToMorse)
+                {
+                    TranslationDirection = Direction.ToMorse;
+                    TryTranslateText();
+                }
             }
         }
 
@@ -1076,8 +1082,11 @@ namespace MorseCode.ViewModels
                 }
 
                 Text = stringBuilder.ToString();
-                TranslationDirection = Direction.ToMorse;
-                TryTranslateText();
+                if (TranslationDirection != Direction.ToMorse)
+                {
+                    TranslationDirection = Direction.ToMorse;
+                    TryTranslateText();
+                }
             }
         }
 

@@ -310,7 +310,8 @@ namespace MorseCode.Droid.PlatformServices
 
                 if (lastCancellationToken.IsCancellationRequested)
                     tcs.TrySetCanceled();
-                tcs.TrySetResult(uri.ToString() ?? string.Empty);
+                else
+                    tcs.TrySetResult(uri.ToString() ?? string.Empty);
             }
             catch (Exception ex)
             {
