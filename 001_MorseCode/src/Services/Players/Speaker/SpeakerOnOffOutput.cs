@@ -51,13 +51,11 @@ namespace MorseCode.Services.Players.Speaker
         }
 
         /// <summary>
-        /// The platform call is awaited only so that its exceptions reach the caller; success is
-        /// returned whenever it completes.
+        /// Returns the platform player's result, so a failed preparation reaches the caller.
         /// </summary>
         public async Task<PrepareForSendingResult> PrepareForSendingAsync()
         {
-            await PlatformOnOffSoundPlayer.PrepareForSendingAsync().ConfigureAwait(false);
-            return PrepareForSendingResult.SuccessResult();
+            return await PlatformOnOffSoundPlayer.PrepareForSendingAsync().ConfigureAwait(false);
         }
 
         public async Task<PrepareForSendingResult> TurnOffAsync()
